@@ -1,0 +1,8 @@
+/// <summary>
+/// A zero or unset value means MANUEL.
+/// </summary>
+public enum AccelerationMode
+{
+    MANUEL,
+    AUTO
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Zero, and so any unset value, is PLAYER.
+/// </summary>
+public enum CarType
+{
+    PLAYER,
+    OPPONENT
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Numbered 0 to 6 in order. Reordering renumbers every later member.
+/// </summary>
+public enum FreeOfferType
+{
+    FBLIKE,
+    SIGNIN,
+    RATE,
+    APP,
+    PLUSONE,
+    MAIL,
+    TWITTER
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// The interface asks only for a getter on propertyName.
+/// </summary>
+public interface IGenericProperty
+{
+	string propertyName { get; }
+}

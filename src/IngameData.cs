@@ -1,0 +1,35 @@
+/// <summary>
+/// Base for in-game events sent as fixed-length byte arrays.
+/// </summary>
+public abstract class IngameData
+{
+    /// <summary>
+    /// A length of byte[] when serialized
+    /// </summary>
+    public const int LENGTH = 11;
+
+    public const byte CRASH = (byte)1;
+    public const byte MULTIPLIER = (byte)2;
+    public const byte FINISH = (byte)3;
+    public const byte NITRO = (byte)4;
+
+    public byte DataType;
+    public float Time;
+
+    public abstract byte[] Serialize();
+
+    public static IngameData Deserialize(byte[] bytes)
+    {
+        // The first byte is the type tag matching the constants above. An unknown tag returns
+        // null, and an empty array throws.
+        switch (bytes[0])
+        {
+            case 1: return new IngameDataCrash(bytes);
+            case 2: return new IngameDataMultiplierChanged(bytes);
+            case 3: return new IngameDataFinished(bytes);
+            case 4: return new IngameDataNitroChanged(bytes);
+        }
+
+        return null;
+    }
+}

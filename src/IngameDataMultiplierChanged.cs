@@ -1,0 +1,37 @@
+using UnityEngine;
+using System;
+
+public class IngameDataMultiplierChanged : IngameData
+{
+	
+	public int Multiplier;
+
+
+	public IngameDataMultiplierChanged (byte[] bytes)
+	{
+		DataType = 2;
+		Time = BitConverter.ToSingle (bytes, 1);
+		Multiplier = BitConverter.ToInt32 (bytes, 5);
+	}
+	
+	public IngameDataMultiplierChanged (float time, int multiplier)
+	{
+		Time = time;
+		Multiplier = multiplier;
+		DataType = 2;
+	}
+
+	/// <summary>
+	/// Layout: [0] type 2, [1..4] time float, [5..8] multiplier int; bytes 9 and 10 stay zero to
+	/// keep the 11-byte size.
+	/// </summary>
+	public override byte[] Serialize ()
+	{
+		var serialized = new byte[11];
+		serialized [0] = DataType;
+		Buffer.BlockCopy (BitConverter.GetBytes (Time), 0, serialized, 1, 4);
+		Buffer.BlockCopy (BitConverter.GetBytes (Multiplier), 0, serialized, 5, 4);
+		return serialized;
+	}
+	
+}
