@@ -31,5 +31,7 @@ public enum AudioType
     UI_CLICK,
     COIN_COUNTING_LONG,
     AUDIENCE_WIN,
-    AUDIENCE_LOSE
+    AUDIENCE_LOSE,
+    WIN,
+    LOST
 }

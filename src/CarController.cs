@@ -996,7 +996,7 @@ public class CarController : MonoBehaviour {
 			soundController.setCarEngineSoundPitch(currentRPM / maxRPM + 1 + cachedCarData.enginePitchModifier);
 			handleSkid ();
 			// In two-lane time trials, x below −0.5 counts as the opposite lane.
-			if (ApplicationController.gameType == GameType.TIMETRIAL && ApplicationController.laneType == LaneType.TWOLANES) {
+			if (ApplicationController.gameType == GameType.TIME_ATTACK && ApplicationController.laneType == LaneType.TWOLANES) {
 				if (carTransform.position.x < -0.5f) {
 					GameController.currentOppositeLaneDuration += Time.deltaTime;
 					GameController.finalWrongLaneDuration += Time.deltaTime;

@@ -672,6 +672,32 @@ public class DataController :MonoBehaviour
     }
 
 
+    // Seconds since 1970 (UTC) of the last logged transaction of this type, 0 when none is logged.
+    public int lastCoinTransaction (CoinTransactionType coinType)
+    {
+        List<StoredTransaction> current = null;
+        try
+        {
+            current = JsonConvert.DeserializeObject<List<StoredTransaction>> (latestCointransactions);
+        }
+        catch
+        {
+        }
+        if (current == null)
+        {
+            return 0;
+        }
+        for (int i = current.Count - 1; i >= 0; i--)
+        {
+            if (current[i].transactionType == coinType)
+            {
+                return (int)current[i].date.ToUniversalTime ().Subtract (new DateTime (1970, 1, 1)).TotalSeconds;
+            }
+        }
+        return 0;
+    }
+
+
     public void unlockLevel (string levelID)
     {
         ObscuredPrefs.SetBool ("levelUnlocked_" + levelID, true);

@@ -140,6 +140,8 @@ public class FreeOfferData
             }
         }
     }
+
+    public string adId;
 }
 
 /// <summary>

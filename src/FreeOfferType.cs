@@ -9,5 +9,6 @@ public enum FreeOfferType
     APP,
     PLUSONE,
     MAIL,
-    TWITTER
+    TWITTER,
+    GAMEOFFER
 }

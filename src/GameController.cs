@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour
 			multiplayerGameStartTime = Time.time;
 			// While the tilt tutorial is shown, traffic and the start timer wait for
 			// tutorialEnded.
-			if ((ApplicationController.gameType != GameType.MULTIPLAYER) && (InputController.instance.controlMode == ControlMode.TILT) && DataController.instance.shouldDisplayTutorialForControls)
+			if ((ApplicationController.gameType != GameType.MULTIPLAYER) && (InputController.instance.controlMode == ControlMode.GYRO) && DataController.instance.shouldDisplayTutorialForControls)
 			{
 				Time.timeScale = 0f;
 				TutorialController.displayControls();

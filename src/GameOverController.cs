@@ -103,7 +103,7 @@ public class GameOverController : MonoBehaviour {
         // overall distance below.
         if(ApplicationController.gameType == GameType.FREE_RIDE) {
             // ONEWAY has its own board and record. Every other lane type shares the TWOWAY ones.
-            if(ApplicationController.laneType == LaneType.ONEWAY) {
+            if(ApplicationController.laneType == LaneType.FOURLANES) {
                 if(CyraRex.PGS.IsSignedIn) {
                     CyraRex.PGS.SubmitScore("YOUR_PGS_LEADERBOARD_ID_FREE_RIDE_ONEWAY", (long)GameController.getFinalScore(), string.Empty);
                 }

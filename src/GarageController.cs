@@ -721,7 +721,7 @@ public class GarageController : MonoBehaviour {
 				GarageCameraController.instance.setCameraType(CameraType.TIRE);
 				tireDragScrollView.content.anchoredPosition = new Vector2(1500, -51);
 				break;
-			case GarageTabType.Upgrade:
+			case GarageTabType.Upgrades:
 			break;
 		}
 

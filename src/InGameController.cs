@@ -95,7 +95,7 @@ public class InGameController : MonoBehaviour
 				(Camera.main.WorldToViewportPoint(carController.transform.position).x + direction * 0.05f) * nearPassContainer.rect.width,
 				120
 			);
-		} else if (CameraController.instance.currentCameraSettings.mode == CameraMode.CHASE) {
+		} else if (CameraController.instance.currentCameraSettings.mode == CameraMode.TOP) {
 			// Chase camera
 			return new Vector2(
 				(Camera.main.WorldToViewportPoint(carController.transform.position).x + direction * 0.1f) * nearPassContainer.rect.width,
@@ -158,6 +158,12 @@ public class InGameController : MonoBehaviour
 	public void displayUI()
 	{
 		container.SetActive(true);
+	}
+
+	public void disableNotification(NotificationWidget widget)
+	{
+		widget.notificationLabel.enabled = false;
+		widget.notificationBG.enabled = false;
 	}
 
 	private void extraTimeEnded()
@@ -566,7 +572,7 @@ public class InGameController : MonoBehaviour
 					if (!notificationForHighSpeedGO.activeSelf) {
 						notificationForHighSpeedGO.SetActive(true);
 					}
-					notificationForHighSpeedText.text = ScriptLocalization.highspeed + "  " + GameController.currentHighSpeedDuration.ToString("0.0") + " " + ScriptLocalization.seconds;
+					notificationForHighSpeedGO.GetComponent<NotificationWidget>().Prepare(NotificationType.NEAR_PASS, ScriptLocalization.highspeed + "  " + GameController.currentHighSpeedDuration.ToString("0.0") + " " + ScriptLocalization.seconds);
 				} else {
 					if (notificationForHighSpeedGO.activeSelf) {
 						notificationForHighSpeedGO.SetActive(false);
@@ -579,7 +585,7 @@ public class InGameController : MonoBehaviour
 						if (!notificationForWrongLaneGO.activeSelf) {
 							notificationForWrongLaneGO.SetActive(true);
 						}
-						notificationForWrongLaneText.text = ScriptLocalization.wronglane + "  " + GameController.currentOppositeLaneDuration.ToString("0.0") + " " + ScriptLocalization.seconds;
+						notificationForWrongLaneGO.GetComponent<NotificationWidget>().Prepare(NotificationType.OPPOSITE_DIRECTION, ScriptLocalization.wronglane + "  " + GameController.currentOppositeLaneDuration.ToString("0.0") + " " + ScriptLocalization.seconds);
 					} else {
 						if (notificationForWrongLaneGO.activeSelf) {
 							notificationForWrongLaneGO.SetActive(false);

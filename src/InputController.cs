@@ -517,7 +517,7 @@ public class InputController : MonoBehaviour
 				InputController.isBrakePressed = false;
 			}
 		} 
-		else if (controlMode == ControlMode.ACCELEROMETER) 
+		else if (controlMode == ControlMode.GYRO) 
 		{
 			// Tilt is scaled by sensitivity: at 0.5, a full 1.0 tilt gives an angle of 0.5. In
 			// manual gas mode, gas is left to the buttons.

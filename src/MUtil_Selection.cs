@@ -85,7 +85,7 @@ public class MUtil_Selection
 		Matrix4x4 comb = l2w * delta * w2l;
 
 		// Loop thru selection list and apply transformation: either verts or faces
-		if (pmp.meshEditMode == MUtil_MeshEditMode.verts)
+		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedVerts.Count; selectedIdx++)
 			{
@@ -359,7 +359,7 @@ public class MUtil_Selection
 	{
 		// Key and value are both the vertex index. Outside vertex mode the result is always empty.
 		OrderedDictionary ret = new OrderedDictionary();
-		if (pmp.meshEditMode == MUtil_MeshEditMode.verts)
+		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedVerts.Count; selectedIdx++)
 			{
@@ -373,7 +373,7 @@ public class MUtil_Selection
 
 	public void selectWithinBox2(int minx, int maxx, int miny, int maxy)
 	{
-		if (pmp.meshEditMode == MUtil_MeshEditMode.verts)
+		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			Dictionary<int, object> alreadyInTheSelectionList = new Dictionary<int, object>();
 			List<int> list = selectedVerts;
@@ -540,7 +540,7 @@ public class MUtil_Selection
 			triArray[i] = m.GetTriangles(i);
 		}
 
-		if (pmp.meshEditMode == MUtil_MeshEditMode.verts)
+		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			Dictionary<int, object> alreadyModified = new Dictionary<int, object>();
 			// Are verts being edited? If so, extract the list of verts(sorted from most recent selected to oldest selected) that we need to edit

@@ -9,11 +9,11 @@ public class MUtil_UVImage
 
 	static Color lineColor = new Color(1.0f, 0.2f, 0.2f, 0.2f);
 
-	public static void createFromMesh(Mesh m, int submeshIdx, int width, int height, string path, FileSaveFunction fileSaveFunction, UVType uvType =UVType.uv0)
+	public static void createFromMesh(Mesh m, int submeshIdx, int width, int height, string path, FileSaveFunction fileSaveFunction, UVType uvType =UVType.uv)
 	{
 		int[] triangles = m.GetTriangles (submeshIdx);
 		Vector2[] uv;
-		if (uvType == UVType.uv0)
+		if (uvType == UVType.uv)
 			uv = m.uv;
 		else if (uvType == UVType.uv1)
 			uv = m.uv1;

@@ -285,7 +285,7 @@ public class MenuController : MonoBehaviour
                 displayMultiplayerOffer();
             }
             
-            ApplicationController.gameType = isMultiPlayer ? GameType.MULTIPLAYER : GameType.SINGLEPLAYER;
+            ApplicationController.gameType = isMultiPlayer ? GameType.MULTIPLAYER : GameType.ENDLESS;
             
             MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
             garageCameraController.setCameraType(CameraType.GARAGE);
@@ -887,7 +887,7 @@ public class MenuController : MonoBehaviour
         // The icon is hidden when this returns 0, when the last purchase is after
         // starterPackEndTime, or when the pack was already received. For example, a purchase at
         // 1000 with end time 2000 shows it.
-        int lastTransactionTime = DataController.instance.lastCoinTransaction(DataController.CoinTransactionType.PURCHASED);
+        int lastTransactionTime = DataController.instance.lastCoinTransaction(DataController.CoinTransactionType.PURCHASE);
 
         if (lastTransactionTime == 0 || lastTransactionTime > ApplicationController.instance.syncedData.starterPackEndTime || ObscuredPrefs.GetBool("IsStarterPackReceived", false))
         {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using I2.Loc;
+using CyraRex;
 
 /// <summary>
 /// Lists one room per entry in syncedData.gameTypes and rebuilds when multiplayer settings arrive.

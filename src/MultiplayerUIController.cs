@@ -149,6 +149,7 @@ public class MultiplayerUIController : MonoBehaviour {
 				Buffer.BlockCopy(GameController.multiplayerDataEvents[i].Serialize(), 0, ingameData, i * 11, 11);
 			}
 
+			MultiplayerConnection.Instance.SaveGame(carPositions, ingameData, didWin, MultiplayerConnection.GameData.SelfFinished);
 			// Cleared so the recording is packed only once.
 			GameController.isRecording = false;
 		}

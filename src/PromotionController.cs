@@ -59,6 +59,7 @@ public class PromotionController : MonoBehaviour {
 	}
 
 	public static void display() {
+		instance.StartCoroutine(instance.displayDelayed());
 	}
 
 	public IEnumerator displayDelayed() {
@@ -77,6 +78,7 @@ public class PromotionController : MonoBehaviour {
 
 			updateValues();
 
+			container.SetActive(true);
 			promotionAnimation.Play("promotionScaleUp");
 			PromotionController.instance.enabled = true;
 

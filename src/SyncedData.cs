@@ -41,6 +41,11 @@ public class SyncedData {
 	public string countryCode;
 	public string countryName;
 	public int versionCode;
+	public int offerMenuOrder_PlusOne;
+	public int offerMenuOrder_Rate;
+	public int offerMenuOrder_GameOffer;
+	public int offerMenuOrder_Like;
+	public int starterPackEndTime;
 	
 	public delegate void campaignsChangedHandler();
 	public static event campaignsChangedHandler campaignsChanged;
@@ -210,6 +215,7 @@ public class SyncedData {
                         // starts from the same data.
                         ObscuredPrefs.SetString("settings", JsonConvert.SerializeObject(data.settings));
                         SetValuesWithObject(data.settings);
+                        if (settingsReady != null) settingsReady();
                     }
 					// An id of 0 or less is ignored. The event fires only when the id actually
 					// changes.

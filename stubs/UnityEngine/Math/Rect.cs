@@ -1,0 +1,29 @@
+// Stand-in for Unity's UnityEngine.Rect (only what the game calls).
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+
+		public float xMin => x;
+		public float yMin => y;
+		public float xMax => x + width;
+		public float yMax => y + height;
+		public Vector2 min => new Vector2(xMin, yMin);
+		public Vector2 max => new Vector2(xMax, yMax);
+		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+
+		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour: base of the UI components.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void OnRectTransformDimensionsChange()
+		{
+		}
+	}
+}
