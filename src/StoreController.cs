@@ -110,7 +110,8 @@ public class StoreController : MonoBehaviour {
 
 	/// <summary>
 	/// Carries out the offer. Sign-in pays once signed in, an app offer pays on the second click
-	/// (check) and mail pays through BatchEmailSender; the others pay at once.
+	/// (check), mail pays through BatchEmailSender and a game offer never pays here; the others
+	/// pay at once.
 	/// </summary>
 	public void buttonOfferClicked(FreeOffer offer) {
 		MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
@@ -149,8 +150,9 @@ public class StoreController : MonoBehaviour {
 				Application.OpenURL("https://twitter.com/");
 				break;
 			case FreeOfferType.GAMEOFFER:
+				// No completed flag is kept for game offers, so they only open the link.
 				Application.OpenURL(data.appLink);
-				break;
+				return;
 		}
 		completeOffer(offer);
 	}

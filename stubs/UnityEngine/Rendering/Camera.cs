@@ -26,11 +26,8 @@ namespace UnityEngine
 			}
 		}
 
-		// The camera that is rendering; nothing renders here.
-		public static Camera current
-		{
-			get { return null; }
-		}
+		// The camera that is rendering, or the editor's scene view: nothing renders here, the host sets it.
+		public static Camera current;
 
 		public void Render()
 		{

@@ -6,7 +6,14 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color = Color.white;
-		public Material material;
+		Material materialValue;
+
+		// With none set, a graphic draws with the default UI material, as in Unity.
+		public Material material
+		{
+			get { return materialValue ?? (materialValue = new Material(Shader.Find("UI/Default"))); }
+			set { materialValue = value; }
+		}
 
 		public RectTransform rectTransform
 		{

@@ -1,0 +1,53 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MeshToolTests : GameTest
+{
+	static MUtil_MeshMaster Quad(MUtil_MeshEditMode mode)
+	{
+		Mesh mesh = new Mesh();
+		mesh.vertices = new[] { new Vector3(-1, -1, 0), new Vector3(1, -1, 0), new Vector3(1, 1, 0), new Vector3(-1, 1, 0) };
+		mesh.uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 1) };
+		mesh.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+		GameObject go = new GameObject("quad");
+		go.AddComponent<MeshFilter>().sharedMesh = mesh;
+		go.AddComponent<MeshRenderer>();
+		MUtil_MeshMaster master = go.AddComponent<MUtil_MeshMaster>();
+		master.meshEditMode = mode;
+		Camera.current = new GameObject("sceneView").AddComponent<Camera>();
+		Camera.current.transform.position = new Vector3(0, 0, -10);
+		return master;
+	}
+
+	[Fact]
+	public void SelectedVerticesInTheBoxMove()
+	{
+		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.vertices);
+		// The right half of the screen holds vertices 1 and 2.
+		master.getSelection().selectWithinBox2(Screen.width / 2 + 1, Screen.width, 0, Screen.height);
+		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 2), Quaternion.identity, Vector3.one));
+		Vector3[] moved = master.getMesh().vertices;
+		Assert.Equal(new[] { 0f, 2f, 2f, 0f }, new[] { moved[0].z, moved[1].z, moved[2].z, moved[3].z });
+	}
+
+	[Fact]
+	public void SelectedFaceMovesItsThreeVertices()
+	{
+		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.faces);
+		// The centre of triangle 0,1,2 lies right of and below the centre of the screen.
+		master.getSelection().selectWithinBox2(Screen.width / 2, Screen.width, 0, Screen.height / 2);
+		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 1), Quaternion.identity, Vector3.one));
+		Vector3[] moved = master.getMesh().vertices;
+		Assert.Equal(new[] { 1f, 1f, 1f, 0f }, new[] { moved[0].z, moved[1].z, moved[2].z, moved[3].z });
+	}
+
+	[Fact]
+	public void UVImageIsWrittenAsPng()
+	{
+		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.vertices);
+		byte[] written = null;
+		MUtil_UVImage.createFromMesh(master.getMesh(), 0, 64, 64, "uv.png", (path, bytes) => written = bytes);
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, written[..4]);
+	}
+}
