@@ -1,11 +1,12 @@
 // The host's part of Unity: fills what a scene's inspector would, starts the servers, runs frames.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public static class Host
@@ -34,9 +35,30 @@ public static class Host
 		return Node(typeof(T).Name, parent).AddComponent<T>();
 	}
 
+	// A button as the scene has it: its onClick calls the handler.
+	public static Button Button(string name, GameObject parent, UnityAction onClick)
+	{
+		Button button = Node(name, parent).AddComponent<Button>();
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	// Taps the active, interactable button of that name.
+	public static bool Click(string name)
+	{
+		foreach (Button button in Object.FindObjectsOfType<Button>())
+		{
+			if (button.name == name && button.interactable)
+			{
+				button.onClick.Invoke();
+				return true;
+			}
+		}
+		return false;
+	}
+
 	// Fills what the scene leaves empty: engine fields get a blank object of their type (missing art),
-	// game components the scene's one of that type, and arrays, lists and serializable classes a value,
-	// as Unity's serializer gives them.
+	// game components the scene's one of that type; also inside the serializable items the scene holds.
 	public static void Wire(GameObject root)
 	{
 		foreach (MonoBehaviour m in root.GetComponentsInChildren<MonoBehaviour>(true))
@@ -54,36 +76,26 @@ public static class Host
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsInitOnly || f.IsNotSerialized)
-				{
-					continue;
-				}
 				object value = f.GetValue(target);
-				Type type = f.FieldType;
-				if (value is Object o && o || value != null && !(value is Object) && !(value is IList) && !type.IsDefined(typeof(SerializableAttribute), false))
+				if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(JsonIgnoreAttribute)))
 				{
 					continue;
 				}
-				if (value == null || value is Object)
+				if (typeof(Object).IsAssignableFrom(f.FieldType) && !(value as Object))
 				{
-					value = Make(type, f.Name, owner, depth);
-					if (value == null)
-					{
-						continue;
-					}
-					f.SetValue(target, value);
+					f.SetValue(target, Make(f.FieldType, f.Name, owner));
 				}
-				if (depth < 3 && (value is IList list))
+				else if (depth < 3 && value is IList list)
 				{
 					foreach (object item in list)
 					{
-						if (item != null && !(item is Object) && item.GetType().IsDefined(typeof(SerializableAttribute), false))
+						if (item != null && item.GetType().IsDefined(typeof(SerializableAttribute), false))
 						{
 							Fill(item, owner, depth + 1);
 						}
 					}
 				}
-				else if (depth < 3 && !(value is Object) && !type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false))
+				else if (depth < 3 && value != null && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
 				{
 					Fill(value, owner, depth + 1);
 				}
@@ -91,25 +103,13 @@ public static class Host
 		}
 	}
 
-	static object Make(Type type, string name, GameObject owner, int depth)
+	static Object Make(Type type, string name, GameObject owner)
 	{
-		if (type == typeof(string))
-		{
-			return "";
-		}
-		if (type.IsArray)
-		{
-			return Array.CreateInstance(type.GetElementType(), 0);
-		}
-		if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-		{
-			return Activator.CreateInstance(type);
-		}
 		if (type == typeof(GameObject))
 		{
 			return Node(name, owner);
 		}
-		if (typeof(Component).IsAssignableFrom(type))
+		if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 		{
 			if (type.Assembly != typeof(Object).Assembly)
 			{
@@ -124,10 +124,6 @@ public static class Host
 			blank.name = name;
 			return blank;
 		}
-		if (!type.IsValueType && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && depth < 3)
-		{
-			return Activator.CreateInstance(type, true);
-		}
 		return null;
 	}
 
@@ -135,6 +131,7 @@ public static class Host
 	{
 		for (float t = 0f; t < seconds; t += dt)
 		{
+			Engine.Settle();
 			Engine.Step(dt);
 		}
 	}

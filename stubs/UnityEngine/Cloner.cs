@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -95,6 +96,42 @@ namespace UnityEngine
 			}
 		}
 
+		// What Unity's serializer gives a loaded object: no null string, array, list or serializable class.
+		internal static void Deserialize(object target, int depth = 0)
+		{
+			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && Serialized(f.FieldType) && !typeof(Object).IsAssignableFrom(f.FieldType) && !f.FieldType.IsValueType)
+					{
+						object value = f.GetValue(target);
+						if (value == null)
+						{
+							Type type = f.FieldType;
+							if (type.IsAbstract)
+							{
+								continue;
+							}
+							value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : New(type);
+							f.SetValue(target, value);
+						}
+						if (depth < 7 && !(value is string) && !(value is IList))
+						{
+							Deserialize(value, depth + 1);
+						}
+					}
+				}
+			}
+		}
+
+		// Unity's serializer makes its objects without calling a constructor that takes arguments.
+		static object New(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
+		}
+
 		static bool Serialized(Type type)
 		{
 			if (type.IsArray)
@@ -105,8 +142,10 @@ namespace UnityEngine
 			{
 				return Serialized(type.GetGenericArguments()[0]);
 			}
+			string space = type.Namespace ?? "";
 			return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
-				|| (type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false)) && !typeof(Delegate).IsAssignableFrom(type) && !type.IsInterface;
+				|| (type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false)) && !typeof(Delegate).IsAssignableFrom(type)
+				&& !type.IsInterface && !space.StartsWith("System") && !space.StartsWith("Newtonsoft");
 		}
 
 		static object Copy(object value, Dictionary<object, object> map)
@@ -137,7 +176,7 @@ namespace UnityEngine
 				}
 				return copy;
 			}
-			object result = Activator.CreateInstance(value.GetType(), true);
+			object result = New(value.GetType());
 			CopyFields(value, result, value.GetType(), map);
 			return result;
 		}

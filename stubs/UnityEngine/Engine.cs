@@ -24,6 +24,7 @@ namespace UnityEngine
 				{
 					List<Component> added = new List<Component>(pending);
 					pending.Clear();
+					added.ForEach(c => Cloner.Deserialize(c));
 					foreach (Component c in added)
 					{
 						Added(c);
@@ -114,6 +115,17 @@ namespace UnityEngine
 			if (sceneToLoad != null)
 			{
 				LoadNow();
+			}
+		}
+
+		// Waits for the requests in flight, so that a host running frames faster than real time
+		// still sees the network answer within a frame.
+		public static void Settle()
+		{
+			foreach (System.Threading.Tasks.Task request in WWW.inFlight.Keys)
+			{
+				request.Wait(TimeSpan.FromSeconds(10));
+				WWW.inFlight.TryRemove(request, out _);
 			}
 		}
 

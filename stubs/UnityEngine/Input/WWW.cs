@@ -9,6 +9,7 @@ namespace UnityEngine
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
+		internal static readonly System.Collections.Concurrent.ConcurrentDictionary<Task, bool> inFlight = new System.Collections.Concurrent.ConcurrentDictionary<Task, bool>();
 		volatile bool done;
 		byte[] data;
 		readonly string cacheKey;
@@ -38,7 +39,8 @@ namespace UnityEngine
 				done = true;
 				return;
 			}
-			Task.Run(async () =>
+			Task request = null;
+			request = Task.Run(async () =>
 			{
 				try
 				{
@@ -60,6 +62,7 @@ namespace UnityEngine
 				}
 				done = true;
 			});
+			inFlight.TryAdd(request, true);
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
