@@ -48,7 +48,7 @@ public static class Host
 	{
 		foreach (Button button in Object.FindObjectsOfType<Button>())
 		{
-			if (button.name == name && button.interactable)
+			if (button.name == name && button.enabled && button.interactable)
 			{
 				button.onClick.Invoke();
 				return true;

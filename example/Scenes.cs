@@ -14,6 +14,8 @@ public static class Scenes
 			case "loader":
 				Loader();
 				break;
+			case "game": GameScene.Build(); break;
+			case "mainmenu": MainMenu.Build(); break;
 		}
 		foreach (GameObject root in new List<GameObject>(Roots()))
 		{
@@ -34,9 +36,11 @@ public static class Scenes
 
 	static void Loader()
 	{
+		Prefabs.Register();
 		GameObject userData = Engine.Prefab("UserData");
 		ApplicationController app = userData.AddComponent<ApplicationController>();
 		app.cars = Host.Data<List<CarData>>("cars.json");
+		app.storedata.ticketPacks = Host.Data<List<TicketPackData>>("tickets.json");
 		userData.AddComponent<DataController>();
 		userData.AddComponent<MultiplayerConnection>();
 		MenuSoundController sounds = userData.AddComponent<MenuSoundController>();

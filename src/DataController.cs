@@ -1723,16 +1723,13 @@ public class DataController :MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Reads and writes the same "tutorialControls" key as shouldDisplayTutorialForControls.
-    /// </summary>
     public bool shouldDisplayTutorialForHighSpeed
     {
         get
         {
             if (_shouldDisplayTutorialForHighSpeed == null)
             {
-                _shouldDisplayTutorialForHighSpeed = ObscuredPrefs.GetBool ("tutorialControls", true);
+                _shouldDisplayTutorialForHighSpeed = ObscuredPrefs.GetBool ("tutorialHighSpeed", true);
             }
 
             return (bool)_shouldDisplayTutorialForHighSpeed;
@@ -1742,7 +1739,7 @@ public class DataController :MonoBehaviour
             if (_shouldDisplayTutorialForHighSpeed != value)
             {
                 _shouldDisplayTutorialForHighSpeed = value;
-                ObscuredPrefs.SetBool ("tutorialControls", value);
+                ObscuredPrefs.SetBool ("tutorialHighSpeed", value);
             }
         }
     }

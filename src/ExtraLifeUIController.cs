@@ -44,6 +44,7 @@ public class ExtraLifeUIController : MonoBehaviour
         // The continue runs from the ad callback, not here, and restarts the free-continue
         // countdown at its full duration.
         AdunionEntry.Instance.setAction(delegate () {  
+            hide();
             GameController.instance.playerContinuesWithTicket();
             freeExtraLiveCountDown.StartCountDown(freeExtraLiveCountDown.CountDownDuration);
         });
@@ -63,6 +64,7 @@ public class ExtraLifeUIController : MonoBehaviour
         if (DataController.instance.coins >= 1000)
         {
             hide();
+            DataController.instance.removeCoins(1000, DataController.CoinTransactionType.PUSH);
             GameController.instance.playerContinuesWithTicket();
         }
         else

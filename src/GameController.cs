@@ -603,9 +603,6 @@ public class GameController : MonoBehaviour
 	public void playerContinuesWithTicket()
 	{
 		ticketContinueCount++;
-		DataController dataController = DataController.instance;
-        // Continuing costs 1000 coins.
-        dataController.removeCoins(1000, DataController.CoinTransactionType.PUSH);
 		carController.realignCar();
 	}
 

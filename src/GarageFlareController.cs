@@ -11,6 +11,11 @@ public class GarageFlareController : MonoBehaviour
 
 	void Update()
 	{
+		// No main camera while the mini game has turned the garage camera off.
+		if (Camera.main == null)
+		{
+			return;
+		}
 		Transform cameraTransform = Camera.main.transform;
 		foreach (Flare flare in flares)
 		{

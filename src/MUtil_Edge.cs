@@ -22,9 +22,7 @@ public class MUtil_Edge
 		// If parameter is null, return false.
 		if (obj != null && obj is MUtil_Edge) {
 			MUtil_Edge a = (MUtil_Edge)obj;
-			if (triangleIdx != a.triangleIdx) {
-				return false;
-			} else if (v1 == a.v1 && v2 == a.v2) {
+			if (v1 == a.v1 && v2 == a.v2) {
 				return true;
 			}
 		}
@@ -33,6 +31,6 @@ public class MUtil_Edge
 
 	public override int GetHashCode ()
 	{
-		return v1 ^ v2 ^ triangleIdx;
+		return v1 ^ v2;
 	}
 }

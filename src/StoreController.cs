@@ -48,9 +48,10 @@ public class StoreController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Built in Awake without raising offersChanged, so the menu's own first refresh sees the rows.
+	/// Built in Start, once ApplicationController.Start has applied the cached settings (which raises
+	/// no change events), without raising offersChanged, so the menu's own first refresh sees the rows.
 	/// </summary>
-	void Awake() {
+	void Start() {
 		buildOffers();
 		buildPacks();
 	}
@@ -128,7 +129,7 @@ public class StoreController : MonoBehaviour {
 				}
 				break;
 			case FreeOfferType.RATE:
-				Application.OpenURL("market://details?id=mobi.garnodor.racingfever");
+				Application.OpenURL("market://details?id=" + Application.bundleIdentifier);
 				break;
 			case FreeOfferType.APP:
 				if (!data.offerStarted) {
@@ -141,7 +142,7 @@ public class StoreController : MonoBehaviour {
 			case FreeOfferType.PLUSONE:
 				LoadingController.display();
 				StartCoroutine(hideLoadingController());
-				Sharing.PlusOne("https://market.android.com/details?id=mobi.garnodor.racingfever");
+				Sharing.PlusOne("https://market.android.com/details?id=" + Application.bundleIdentifier);
 				break;
 			case FreeOfferType.MAIL:
 				BatchEmailSender.sendEmailBatch(this);
@@ -236,10 +237,10 @@ public class StoreController : MonoBehaviour {
 			GameObject row = Instantiate(paidPackPrefab) as GameObject;
 			row.transform.SetParent(paidPacksContainer, false);
 			// The pack row's first label names the contents and the second shows the price.
-			Text[] labels = row.GetComponentsInChildren<Text>();
+			Text[] labels = row.GetComponentsInChildren<Text>(true);
 			labels[0].text = packDescription(sku);
 			labels[1].text = DataController.instance.getPriceOf(sku);
-			row.GetComponentInChildren<Button>().onClick.AddListener(() => buttonPackClicked(packSku));
+			row.GetComponentsInChildren<Button>(true)[0].onClick.AddListener(() => buttonPackClicked(packSku));
 			packRows.Add(row);
 		}
 	}

@@ -50,4 +50,35 @@ public class MeshToolTests : GameTest
 		MUtil_UVImage.createFromMesh(master.getMesh(), 0, 64, 64, "uv.png", (path, bytes) => written = bytes);
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, written[..4]);
 	}
+
+	[Fact]
+	public void SelectedEdgeMovesAndSplittingTheSharedDiagonalDetachesOnlyItsFirstFace()
+	{
+		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.edges);
+		master.getMesh().RecalculateNormals();
+		// Of the edge centres only that of the right edge (1,2) lies right of x = 680.
+		master.getSelection().selectWithinBox2(680, Screen.width, 0, Screen.height);
+		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 2), Quaternion.identity, Vector3.one));
+		Assert.Equal(new[] { 0f, 2f, 2f, 0f }, System.Array.ConvertAll(master.getMesh().vertices, v => v.z));
+		master.getSelection().selectWithinBox2(Screen.width / 2 - 20, Screen.width / 2 + 20, Screen.height / 2 - 20, Screen.height / 2 + 20);
+		master.splitEdges();
+		Assert.Equal(new[] { 4, 1, 5, 0, 2, 3 }, master.getMesh().triangles);
+	}
+
+	[Fact]
+	public void FlipTurnsSelectedFacesOnlyAndBakeKeepsTheWorldShape()
+	{
+		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.faces);
+		Mesh mesh = master.getMesh();
+		mesh.RecalculateNormals();
+		master.getSelection().selectWithinBox2(Screen.width / 2, Screen.width, 0, Screen.height / 2);
+		master.flipNormals();
+		Assert.Equal(new[] { 1, 0, 2, 0, 2, 3 }, mesh.triangles);
+		Assert.Equal(new[] { -1f, -1f, -1f, 1f }, System.Array.ConvertAll(mesh.normals, n => n.z));
+		master.transform.position = new Vector3(0, 0, 5);
+		master.transform.rotation = Quaternion.Euler(0, 90, 0);
+		master.bakeTransform();
+		Assert.True(mesh.vertices[1] == new Vector3(0, -1, 4) && mesh.normals[3] == Vector3.right, mesh.vertices[1] + " " + mesh.normals[3]);
+		Assert.Equal(Vector3.zero, master.transform.position);
+	}
 }

@@ -11,6 +11,7 @@ namespace UnityEngine
 		static readonly List<string> levels = new List<string>();
 		public static readonly List<string> openedURLs = new List<string>();
 		public static bool isPlaying = true;
+		public static string bundleIdentifier = "com.example.racing";
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static bool quitRequested;
 

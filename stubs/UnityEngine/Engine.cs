@@ -129,9 +129,17 @@ namespace UnityEngine
 			}
 		}
 
-		// Forgets every object and resets time: a fresh start for the next test or run.
+		// Forgets every object and resets time: a fresh start for the next test or run. Live parts get
+		// OnDisable first, as when the app quits, so the game's static events let go of them.
 		public static void Reset()
 		{
+			foreach (GameObject go in objects.ToArray())
+			{
+				foreach (Component c in go.components.ToArray())
+				{
+					Disable(c);
+				}
+			}
 			foreach (GameObject go in objects)
 			{
 				go.components.ForEach(c => c.destroyed = true);
@@ -293,7 +301,7 @@ namespace UnityEngine
 
 		static void Awake(Component c)
 		{
-			if (!c.awoken)
+			if (!c.awoken && !c.destroyed)
 			{
 				c.awoken = true;
 				Call(c, "Awake", null);
@@ -385,7 +393,7 @@ namespace UnityEngine
 				{
 					DestroyComponent(c);
 				}
-				go.transform.SetParent(null);
+				go.transform.parent?.children.Remove(go.transform);
 				objects.Remove(go);
 			}
 			else if (obj is Component c)
