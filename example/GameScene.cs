@@ -68,7 +68,7 @@ public static class GameScene
 		return Host.Node(name, parent).AddComponent<Button>();
 	}
 
-	static GameObject Image(string name, GameObject parent)
+	static GameObject Picture(string name, GameObject parent)
 	{
 		GameObject go = Host.Node(name, parent);
 		go.AddComponent<Image>();
@@ -144,10 +144,10 @@ public static class GameScene
 					controlMode = control,
 					accelerationMode = acceleration,
 					rootGO = root,
-					gasSprite = Image("gas", root).GetComponent<Image>(),
-					brakeSprite = Image("brake", root).GetComponent<Image>(),
-					slowMotionFGGO = Image("slowMotionFG", root),
-					nitroFGGO = Image("nitroFG", root),
+					gasSprite = Picture("gas", root).GetComponent<Image>(),
+					brakeSprite = Picture("brake", root).GetComponent<Image>(),
+					slowMotionFGGO = Picture("slowMotionFG", root),
+					nitroFGGO = Picture("nitroFG", root),
 					slowMotionClickArea = Host.Button("SlowMotion", root, input.slowmotionClicked).gameObject
 				});
 			}
@@ -211,6 +211,8 @@ public static class GameScene
 		settings.sfxToggle = Toggle("Sound", c, settings.sfxChanged);
 		settings.musicToggle = Toggle("Music", c, settings.musicChanged);
 		settings.sensitivitySlider = Host.Node("sensitivity", c).AddComponent<Slider>();
+		settings.sensitivitySlider.minValue = 1f;
+		settings.sensitivitySlider.maxValue = 12f;
 		settings.sensitivitySlider.onValueChanged.AddListener(settings.sensitivityChanged);
 		settings.controlList = Select("control", c, "control_opt", "buttons", settings.controlChanged, "gyro", "wheel", "buttons", "joystick");
 		settings.cameraList = Select("camera", c, "camera_opt", "top", settings.cameraChanged, "top", "hood", "back");
@@ -219,9 +221,11 @@ public static class GameScene
 		settings.languageList = Select("language", c, "", "English", settings.languageChanged);
 	}
 
+	// A checkbox that a tap (Host.Click NAME) toggles.
 	static Checkbox Toggle(string name, GameObject parent, UnityAction<bool> changed)
 	{
-		Checkbox box = Host.Node(name, parent).AddComponent<Checkbox>();
+		Checkbox box = null;
+		box = Host.Button(name, parent, () => box.OnPointerClick(null)).gameObject.AddComponent<Checkbox>();
 		box.eventListener = new Checkbox.CheckboxEvent();
 		box.eventListener.AddListener(changed);
 		return box;

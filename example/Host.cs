@@ -1,6 +1,7 @@
 // The host's part of Unity: fills what a scene's inspector would, starts the servers, runs frames.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -43,18 +44,13 @@ public static class Host
 		return button;
 	}
 
-	// Taps the active, interactable button of that name.
+	// Taps the active, interactable button that shows that label, else the one of that name.
 	public static bool Click(string name)
 	{
-		foreach (Button button in Object.FindObjectsOfType<Button>())
-		{
-			if (button.name == name && button.enabled && button.interactable)
-			{
-				button.onClick.Invoke();
-				return true;
-			}
-		}
-		return false;
+		List<Button> buttons = new List<Button>(Object.FindObjectsOfType<Button>()).FindAll(b => b.enabled && b.interactable);
+		Button button = buttons.Find(b => b.GetComponentsInChildren<Text>().Length > 0 && b.GetComponentsInChildren<Text>()[0].text == name) ?? buttons.Find(b => b.name == name);
+		button?.onClick.Invoke();
+		return button != null;
 	}
 
 	// Fills what the scene leaves empty: engine fields get a blank object of their type (missing art),

@@ -101,7 +101,7 @@ public static class Program
 		if (Application.loadedLevelName == "game" && GameController.carController != null)
 		{
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "race {0} speed {1:0} score {2:0} distance {3:0.00} km",
-				GameController.gameStatus, GameController.carController.currentSpeed, GameController.selfScore, GameController.carController.getDistance() / 1000f));
+				GameController.gameStatus, GameController.carController.currentSpeed, GameController.selfScore, GameController.carController.getDistance()));
 		}
 		else if (Application.loadedLevelName == "mainmenu")
 		{
@@ -114,7 +114,7 @@ public static class Program
 		List<string> texts = new List<string>();
 		foreach (Text text in Object.FindObjectsOfType<Text>())
 		{
-			if (!string.IsNullOrEmpty(text.text))
+			if (text.enabled && !string.IsNullOrEmpty(text.text))
 			{
 				texts.Add(text.name + ": " + text.text.Replace("\n", " "));
 			}

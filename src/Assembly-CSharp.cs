@@ -82,7 +82,7 @@ public class BillboardController : MonoBehaviour
 			{
 				Utilities.loadImageWithCache(ApplicationController.instance.syncedData.exitApps[0].image, this, delegate(Texture2D tex)
 				{
-					if (tex != null)
+					if (tex != null && ApplicationController.instance.syncedData.exitApps.Count > 0)
 					{
 						this.meshRenderer.materials[1].mainTexture = tex;
 						this.meshRenderer.materials[1].mainTexture.anisoLevel = 5;

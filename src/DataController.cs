@@ -201,6 +201,13 @@ public class DataController :MonoBehaviour
         string password = pass;
 
         ObscuredPrefs.DeleteAll ();
+        // The cached values go with their keys: the getters read the defaults again, and the
+        // setters below store even a value equal to the old cache.
+        _coins = _tickets = _lastInterstitialDisplayTime = -1;
+        _launchCount = _qualityLevel = -1;
+        _sfxVolume = _sensitivity = _musicVolume = -1;
+        _shouldDisplayTutorialForControls = _shouldDisplayTutorialForHighSpeed = null;
+        _pushToken = null;
 
         nextBonusDate = bonusDate;
         installTimeStamp = installTimestamp;

@@ -41,8 +41,9 @@ public class PromotionController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// With a market URL the offer opens externally and the popup closes. Without one a loading
-	/// screen shows instead. Both paths log the click.
+	/// With a market URL the offer opens externally and the popup closes. Without one it is bought
+	/// through billing behind the loading screen, granted and closed on a paid answer. Both paths log
+	/// the click.
 	/// </summary>
 	public void buttonBuyClicked() {
 		MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
@@ -55,6 +56,13 @@ public class PromotionController : MonoBehaviour {
 		else {
 			LoadingController.display();
 			CyraRex.Analytics.LogEvent("Promotion","Clicked",currentPromotion.id);
+			IAPManager.BuyProduct(currentPromotion.SKU, (bool success, string message) => {
+				LoadingController.hide();
+				if(success) {
+					StoreController.grantPurchase(currentPromotion.SKU, currentPromotion.coins, currentPromotion.tickets, currentPromotion.carModel, currentPromotion.noAD, DataController.CoinTransactionType.PROMOTION);
+					hide();
+				}
+			});
 		}
 	}
 

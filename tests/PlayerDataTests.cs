@@ -47,4 +47,32 @@ public class PlayerDataTests : GameTest
 		Assert.True(data.lastCoinTransaction(DataController.CoinTransactionType.UPGRADE) > 0);
 		Assert.Equal(0, data.lastCoinTransaction(DataController.CoinTransactionType.QUEST));
 	}
+
+	[Fact]
+	public void ResetGameKeepsWhatClearAllKeepsAndStartsOver()
+	{
+		Program.Start();
+		Host.Run(3f);
+		Tap.Button("BonusClose");
+		DataController data = DataController.instance;
+		(int user, string pass) = (data.user_id, data.pass);
+		data.coins = 1234;
+		data.tickets = 5;
+		data.offerRateCompleted = true;
+		data.sfxVolume = 0f;
+		data.shouldDisplayTutorialForControls = false;
+		ApplicationController.getCarWithModel("audi_a1").isPurchased = true;
+		MenuController menu = MenuController.instance;
+		Tap.Button("Settings");
+		Tap.Button("Reset");
+		Tap.Popup(I2.Loc.ScriptLocalization.reset);
+		Host.Run(1f);
+		Assert.True(MenuController.instance != menu && MenuController.menuState == MenuState.PLAYNOWSCREEN);
+		Assert.Equal((999999999, 999999999, 1f), (data.coins, data.tickets, data.sfxVolume));
+		Assert.False(ApplicationController.getCarWithModel("audi_a1").isPurchased);
+		Assert.Equal((true, user, pass), (data.offerRateCompleted, data.user_id, data.pass));
+		Program.StartGame();
+		Host.Run(3f);
+		Assert.Equal((false, 999999999), (DataController.instance.shouldDisplayTutorialForControls, DataController.instance.coins));
+	}
 }

@@ -152,6 +152,7 @@ namespace UnityEngine
 			sceneToLoad = null;
 			sceneBuilder = null;
 			Time.Reset();
+			Input.Reset();
 			Debug.errorCount = 0;
 			Application.loadedLevelName = "";
 		}

@@ -32,6 +32,14 @@ namespace UnityEngine
 			}
 		}
 
+		// A new start: nothing held, no key changes pending from the last run's frames.
+		internal static void Reset()
+		{
+			held.Clear();
+			downAt.Clear();
+			upAt.Clear();
+		}
+
 		static bool At(Dictionary<int, int> frames, int code)
 		{
 			return frames.TryGetValue(code, out int frame) && frame == Time.frameCount;
