@@ -14,6 +14,11 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
+		if (args.Length > 0 && args[0] == "record")
+		{
+			Recorder.Run();
+			return;
+		}
 		Start();
 		Host.Run(3f);
 		string line;

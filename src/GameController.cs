@@ -776,6 +776,7 @@ public class GameController : MonoBehaviour
 		InputController.isBrakePressed = false;
 		carController.carStatus = CarStatus.NORMAL;
 		selfScore = 0f;
+		isInExtraTime = false;
 		finalNearPassCount = 0;
 		finalHighspeedDuration = 0f;
 		currentOppositeLaneDuration = 0f;
@@ -985,6 +986,7 @@ public class GameController : MonoBehaviour
 		isRecording = true;
 		multiplayerDataCar = new List<float>();
 		multiplayerDataEvents = new List<IngameData>();
+		nextIngameData = null;
 		string path;
 		// The Low theme variant is used unless quality is above 0. Winter always uses the full
 		// one.

@@ -114,6 +114,7 @@ public class MultiplayerConnection : MonoBehaviour
 						if (opponentPictureCache != null)
 							GameData.Opponent.PictureTexture = opponentPictureCache;
 
+						GameData.SelfFinished = false;
 						GameData.MultiplayerData.ResetIndexes();
 
 						if (rematchResult != null)

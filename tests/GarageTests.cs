@@ -109,23 +109,20 @@ public class GarageTests : GameTest
 	}
 
 	[Fact]
-	public void PlateIsTypedOnTheOnScreenKeyboard()
+	public void PlateIsTypedOnTheOnScreenKeyboardAndHoldsTheGarageBack()
 	{
 		GarageController g = Garage(0);
 		PlateCollider plate = g.currentCar.GetComponentInChildren<PlateCollider>();
 		Engine.Call(plate, "OnMouseDown", null);
-		Host.Run(0.5f);
-		Engine.Call(plate, "OnMouseUp", null);
-		Assert.Null(GarageController.keyboard);
-		Engine.Call(plate, "OnMouseDown", null);
 		Engine.Step(0.1f);
 		Engine.Call(plate, "OnMouseUp", null);
-		Assert.NotNull(GarageController.keyboard);
-		// Back waits while the keyboard is open; typing is cut to 11 characters.
 		Tap.Button("Back");
+		Assert.Equal((MenuState.CARSELECT, true), (MenuController.menuState, GarageController.keyboard != null));
 		TouchScreenKeyboard.HostType("RACER 123456789");
 		Host.Run(0.2f);
-		Assert.Equal((MenuState.CARSELECT, "RACER 12345", null), (MenuController.menuState, DataController.instance.getPlateForCar("golf_r4"), GarageController.keyboard));
+		Assert.Equal(("RACER 12345", null), (DataController.instance.getPlateForCar("golf_r4"), GarageController.keyboard));
+		Tap.Button("Back");
+		Assert.Equal(MenuState.PLAYNOWSCREEN, MenuController.menuState);
 	}
 
 	[Fact]

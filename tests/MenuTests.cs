@@ -34,6 +34,8 @@ public class MenuTests : GameTest
 {
 	static void Launch()
 	{
+		// Open panels that a static flag marks (the back key asks them first).
+		MiniGameController.isOpen = ShareController.isOpen = false;
 		Program.Start();
 		Host.Run(3f);
 		Tap.Button("BonusClose");
@@ -219,6 +221,7 @@ public class MenuTests : GameTest
 	public void SettingsAreSavedReadBackAndRaiseTheirEvents()
 	{
 		CyraRex.PGS.SignOut();
+		ApplicationController.isLoggedIn = false;
 		Launch();
 		int raised = 0;
 		DataController.controlChangedDelegate control = () => raised++;
