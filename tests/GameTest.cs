@@ -1,13 +1,20 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Every test starts as a new install: no objects, a fresh data folder, no network unless asked.
+// Every test starts as a new install in a new process: no objects, a fresh data folder, no network
+// unless asked, and the game's static fields as a process start has them.
 public abstract class GameTest
 {
+	static Dictionary<FieldInfo, object> initial;
+
 	protected GameTest()
 	{
 		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -15,5 +22,35 @@ public abstract class GameTest
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		PlayerPrefs.Reload();
 		Engine.Reset();
+		ResetStatics();
+	}
+
+	static void ResetStatics()
+	{
+		if (initial == null)
+		{
+			initial = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(GameController).Assembly.GetTypes())
+			{
+				if (type.ContainsGenericParameters)
+				{
+					continue;
+				}
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					object value = f.GetValue(null);
+					if (!f.IsInitOnly && !f.IsLiteral && (value == null || value is string || f.FieldType.IsValueType || value is IList || value is IDictionary))
+					{
+						initial[f] = value;
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> field in initial)
+		{
+			object value = field.Value is IList || field.Value is IDictionary ? Activator.CreateInstance(field.Value.GetType()) : field.Value;
+			field.Key.SetValue(null, value);
+		}
 	}
 }
