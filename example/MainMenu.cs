@@ -24,7 +24,7 @@ public static class MainMenu
 	{
 		GameObject canvas = Host.Node("Canvas");
 		canvas.AddComponent<Canvas>();
-		Settings(canvas);
+		GameScene.Settings(canvas);
 		Store(canvas);
 		Camera camera = Garage(canvas);
 		Start(canvas, camera);
@@ -256,17 +256,7 @@ public static class MainMenu
 	// The popup, daily bonus, promotion, exit, invite, highlight, starter pack, free car and loading panels.
 	static void Popups(GameObject canvas)
 	{
-		PopupController p = Host.Add<PopupController>(canvas);
-		GameObject box = Panel("PopupUI", p.gameObject);
-		p.container = box.transform;
-		p.usableButtons = new List<PopupButton>();
-		for (int i = 0; i < 3; i++)
-		{
-			GameObject go = Panel("PopupButton" + i, box);
-			go.AddComponent<Button>();
-			p.usableButtons.Add(new PopupButton { gameObject = go, buttonSprite = go.AddComponent<Image>(), buttonLabel = Host.Node("label", go).AddComponent<Text>() });
-		}
-		Host.Button("PopupClose", box, p.buttonCloseClicked);
+		GameScene.Popup(canvas);
 
 		DailyBonusController d = Host.Add<DailyBonusController>(canvas);
 		d.container = Panel("DailyBonusUI", d.gameObject);
@@ -327,54 +317,6 @@ public static class MainMenu
 
 		LoadingController loading = Host.Add<LoadingController>(canvas);
 		loading.container = Panel("LoadingUI", loading.gameObject);
-	}
-
-	// Settings, added first: its Awake fills the language box and sets every box's value.
-	static void Settings(GameObject canvas)
-	{
-		SettingsController s = Host.Add<SettingsController>(canvas);
-		GameObject ui = s.container = Panel("SettingsUI", s.gameObject);
-		s.resetButton = Host.Button("Reset", ui, s.buttonResetGameClicked).gameObject;
-		s.signOutButton = Host.Button("SignOut", ui, s.buttonSignoutClicked).gameObject;
-		Host.Button("SettingsClose", ui, s.buttonCloseClicked);
-		s.sfxToggle = Toggle("Sound", ui, s.sfxChanged);
-		s.musicToggle = Toggle("Music", ui, s.musicChanged);
-		s.sensitivitySlider = Host.Add<Slider>(ui);
-		s.sensitivitySlider.minValue = 1f;
-		s.sensitivitySlider.maxValue = 12f;
-		s.sensitivitySlider.onValueChanged.AddListener(s.sensitivityChanged);
-		s.controlList = Select("control", ui, new[] { "gyro", "wheel", "buttons", "joystick" }, "control_opt", "buttons", s.controlChanged);
-		s.cameraList = Select("camera", ui, new[] { "top", "hood", "back" }, "camera_opt", "top", s.cameraChanged);
-		s.accelerationList = Select("acceleration", ui, new[] { "manuel", "auto" }, "acceleration_opt", "manuel", s.accelerationChanged);
-		s.qualityList = Select("quality", ui, new[] { "low", "medium", "high" }, "quality_opt", "high", s.qualityChanged);
-		s.languageList = Select("language", ui, new string[0], "", "English", s.languageChanged);
-	}
-
-	// A checkbox that a tap (Host.Click NAME) toggles.
-	static Checkbox Toggle(string name, GameObject parent, UnityAction<bool> changed)
-	{
-		Checkbox box = null;
-		box = Host.Button(name, parent, () => box.OnPointerClick(null)).gameObject.AddComponent<Checkbox>();
-		box.eventListener = new Checkbox.CheckboxEvent();
-		box.eventListener.AddListener(changed);
-		return box;
-	}
-
-	static SelectBox Select(string name, GameObject parent, string[] options, string prefix, string value, UnityAction<string> changed)
-	{
-		GameObject go = Host.Node(name, parent);
-		Host.Node("label", go).AddComponent<Text>();
-		Host.Node("bg", go);
-		GameObject item = Host.Node("item", Host.Node("contents", Host.Node("list", go)));
-		item.AddComponent<Text>();
-		item.AddComponent<SelectBoxOption>();
-		SelectBox box = go.AddComponent<SelectBox>();
-		box.options = new List<string>(options);
-		box.localizationPrefix = prefix;
-		box.value = value;
-		box.eventListener = new SelectBox.SelectBoxEvent();
-		box.eventListener.AddListener(changed);
-		return box;
 	}
 
 	// The mini game board: a strip of pieces (data/minigame.json) sliding past a trigger at x 0.
