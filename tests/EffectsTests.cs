@@ -250,4 +250,18 @@ public class EffectsTests : GameTest
 		Near(new Vector3(0f, 0f, 9.5f), particle.position);
 		Near(-Vector3.forward, particle.forward);
 	}
+
+	[Fact]
+	public void LevelColoursKeepTheirHueAndTakeTheThemesBrightnessAndSaturation()
+	{
+		LevelController level = new GameObject("theme").AddComponent<LevelController>();
+		level.hsvSettings = new HSVSettings();
+		Color orange = new Color(1f, 0.5f, 0.2f, 1f);
+		Color same = level.adjustedColor(orange);
+		Assert.Equal((1f, 0.5f, 0.2f), (same.r, (float)Math.Round(same.g, 3), (float)Math.Round(same.b, 3)));
+		level.hsvSettings.bFactor = 0.5f;
+		level.hsvSettings.sFactor = 0f;
+		Color grey = level.adjustedColor(orange);
+		Assert.Equal((0.5f, 0.5f, 0.5f), (grey.r, grey.g, grey.b));
+	}
 }
