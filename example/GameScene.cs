@@ -21,7 +21,7 @@ public static class GameScene
 		Rig();
 		Sound();
 		ExtraTimes();
-		Host.Add<PlateRenderer>();
+		Plate();
 		Hud(canvas);
 		PauseController pause = Host.Add<PauseController>(canvas);
 		pause.container = Hidden("container", pause.gameObject);
@@ -224,8 +224,7 @@ public static class GameScene
 	// A checkbox that a tap (Host.Click NAME) toggles.
 	static Checkbox Toggle(string name, GameObject parent, UnityAction<bool> changed)
 	{
-		Checkbox box = null;
-		box = Host.Button(name, parent, () => box.OnPointerClick(null)).gameObject.AddComponent<Checkbox>();
+		Checkbox box = Host.Node(name, parent).AddComponent<Checkbox>();
 		box.eventListener = new Checkbox.CheckboxEvent();
 		box.eventListener.AddListener(changed);
 		return box;
@@ -239,12 +238,18 @@ public static class GameScene
 		box.value = value;
 		box.eventListener = new SelectBox.SelectBoxEvent();
 		box.eventListener.AddListener(changed);
-		Host.Node("label", box.gameObject).AddComponent<Text>();
+		Host.Node("label", box.gameObject).AddComponent<Text>().text = value;
 		Host.Node("bg", box.gameObject);
 		GameObject item = Host.Node("item", Host.Node("contents", Host.Node("list", box.gameObject)));
 		item.AddComponent<Text>();
 		item.AddComponent<SelectBoxOption>();
 		return box;
+	}
+
+	// The plate camera rig, with the countries that get the EU badge.
+	public static void Plate()
+	{
+		Host.Add<PlateRenderer>().euMembers = new List<string> { "AT", "BE", "BG", "HR", "CY", "CZ", "DK", "EE", "FI", "FR", "DE", "GR", "HU", "IE", "IT", "LV", "LT", "LU", "MT", "NL", "PL", "PT", "RO", "SK", "SI", "ES", "SE" };
 	}
 
 	// The popup with its pool of three buttons, closed at start.

@@ -7,6 +7,7 @@ using System.Reflection;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -44,13 +45,40 @@ public static class Host
 		return button;
 	}
 
-	// Taps the active, interactable button that shows that label, else the one of that name.
+	// What a tap reaches now: the active, interactable buttons and the other pointer-click handlers (select
+	// boxes and their options, checkboxes), each under its label (its first text) or else its name; a
+	// name that repeats is told apart by its place: "Back", "Back 2", ...
+	public static List<KeyValuePair<string, MonoBehaviour>> Tappable()
+	{
+		List<KeyValuePair<string, MonoBehaviour>> found = new List<KeyValuePair<string, MonoBehaviour>>();
+		Dictionary<string, int> seen = new Dictionary<string, int>();
+		foreach (MonoBehaviour m in Object.FindObjectsOfType<MonoBehaviour>())
+		{
+			if (m.enabled && (m is Button button ? button.interactable : m is IPointerClickHandler))
+			{
+				Text[] texts = m.GetComponentsInChildren<Text>();
+				string name = texts.Length > 0 && !string.IsNullOrEmpty(texts[0].text) ? texts[0].text : m.name;
+				seen[name] = seen.TryGetValue(name, out int count) ? count + 1 : 1;
+				found.Add(new KeyValuePair<string, MonoBehaviour>(seen[name] > 1 ? name + " " + seen[name] : name, m));
+			}
+		}
+		return found;
+	}
+
+	// Taps what shows that label (or label and place), else the one of that name.
 	public static bool Click(string name)
 	{
-		List<Button> buttons = new List<Button>(Object.FindObjectsOfType<Button>()).FindAll(b => b.enabled && b.interactable);
-		Button button = buttons.Find(b => b.GetComponentsInChildren<Text>().Length > 0 && b.GetComponentsInChildren<Text>()[0].text == name) ?? buttons.Find(b => b.name == name);
-		button?.onClick.Invoke();
-		return button != null;
+		List<KeyValuePair<string, MonoBehaviour>> tappable = Tappable();
+		MonoBehaviour target = tappable.Find(t => t.Key == name).Value ?? tappable.Find(t => t.Value.name == name).Value;
+		if (target is Button button)
+		{
+			button.onClick.Invoke();
+		}
+		else
+		{
+			(target as IPointerClickHandler)?.OnPointerClick(new PointerEventData());
+		}
+		return target != null;
 	}
 
 	// Fills what the scene leaves empty: engine fields get a blank object of their type (missing art),
@@ -61,7 +89,7 @@ public static class Host
 		{
 			if (m.GetType().Assembly != typeof(Object).Assembly)
 			{
-				Fill(m, m.gameObject, 0);
+				Fill(m, Panel(m, m.gameObject), 0);
 			}
 		}
 	}
@@ -87,16 +115,34 @@ public static class Host
 					{
 						if (item != null && item.GetType().IsDefined(typeof(SerializableAttribute), false))
 						{
-							Fill(item, owner, depth + 1);
+							Fill(item, Panel(item, owner), depth + 1);
 						}
 					}
 				}
 				else if (depth < 3 && value != null && f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
 				{
-					Fill(value, owner, depth + 1);
+					Fill(value, Panel(value, owner), depth + 1);
 				}
 			}
 		}
+	}
+
+	// The panel that a controller or item shows and hides: the blanks made for it go inside, to show with it.
+	static GameObject Panel(object target, GameObject owner)
+	{
+		foreach (string name in new[] { "container", "containerGO", "Container", "box", "multiplayerContainer" })
+		{
+			object value = target.GetType().GetField(name)?.GetValue(target);
+			if (value is Component c && c)
+			{
+				return c.gameObject;
+			}
+			if (value is GameObject panel && panel)
+			{
+				return panel;
+			}
+		}
+		return owner;
 	}
 
 	static Object Make(Type type, string name, GameObject owner)

@@ -34,7 +34,7 @@ public static class MainMenu
 		Matching(canvas);
 		Popups(canvas);
 		MiniGame(canvas);
-		Host.Add<PlateRenderer>();
+		GameScene.Plate();
 		Host.Add<MultiPlayerRenderCamera>();
 		if (File.Exists(Path.Combine(Host.dataFolder, "opponents.json")))
 		{
@@ -112,6 +112,7 @@ public static class MainMenu
 		orbit.minDistance = 3.6f;
 		orbit.maxDistance = 6f;
 		orbit.dampening = new Vector2(5f, 5f);
+		orbit.cursorSpeed = new Vector3(10f, 10f, 1f);
 		BillboardController billboard = Host.Add<BillboardController>(world);
 		billboard.boxCollider = billboard.gameObject.AddComponent<BoxCollider>();
 		billboard.meshRenderer = billboard.gameObject.AddComponent<MeshRenderer>();
@@ -232,9 +233,11 @@ public static class MainMenu
 		r.RoomsContainer = Host.Node("RoomsContainer", r.Container);
 		Host.Button("Back", r.Container, r.ButtonBackClicked);
 		GameObject room = Engine.Prefab("Room");
-		room.AddComponent<Room>();
+		Room prefab = room.AddComponent<Room>();
 		room.AddComponent<Button>();
 		Host.Wire(room);
+		prefab.RoomLockedDescription.transform.SetParent(prefab.LockedGroup.transform, false);
+		prefab.InfoClickable.onClick.AddListener(prefab.InfoClickableClicked);
 		r.RoomPrefab = room;
 	}
 
@@ -338,6 +341,8 @@ public static class MainMenu
 			piece.iconClose = Icon("PrizeClose", piece.gameObject, piece.closeClicked);
 			piece.button.gameObject.SetActive(false);
 			piece.iconClose.gameObject.SetActive(false);
+			Host.Wire(piece.gameObject);
+			piece.prepare();
 		}
 		BoxCollider2D selector = Host.Node("Selector", ui).AddComponent<BoxCollider2D>();
 		selector.isTrigger = true;
@@ -381,7 +386,10 @@ public static class MainMenu
 		Host.Button("PaidTab", s.container, s.tabPaidClicked);
 		Host.Button("StoreClose", s.container, () => s.hide(false));
 		GameObject offer = Engine.Prefab("FreeOffer");
-		offer.AddComponent<FreeOffer>();
+		FreeOffer row = offer.AddComponent<FreeOffer>();
+		Button rowButton = Host.Button("OfferButton", offer, row.buttonClicked);
+		row.buttonImage = rowButton.gameObject.AddComponent<Image>();
+		row.buttonText = Host.Node("label", rowButton.gameObject).AddComponent<Text>();
 		Host.Wire(offer);
 		s.freeOfferPrefab = offer;
 		GameObject pack = Engine.Prefab("PaidPack");

@@ -82,6 +82,7 @@ public static class Prefabs
 	static GameObject Car(string model)
 	{
 		GameObject car = Engine.Prefab(model);
+		car.layer = LayerMask.NameToLayer("PLAYER");
 		CarController cc = car.AddComponent<CarController>();
 		cc.model = model;
 		car.AddComponent<MeshRenderer>().sharedMaterial = Material();
@@ -119,6 +120,7 @@ public static class Prefabs
 		tile.nextTileTypes = new[] { 0 };
 		tile.minRepeat = 1;
 		tile.maxRepeat = 3;
+		Host.Node("darkZone", tileGO).AddComponent<BoxCollider>().gameObject.AddComponent<lightProbeTrigger>();
 		return theme;
 	}
 
@@ -146,6 +148,8 @@ public static class Prefabs
 			{
 				ai.tireTransforms[t] = Host.Node("tire" + t, go).transform;
 			}
+			Host.Node("front", go).AddComponent<BoxCollider>().gameObject.layer = LayerMask.NameToLayer("AI_FRONT");
+			Host.Node("back", go).AddComponent<BoxCollider>().gameObject.layer = LayerMask.NameToLayer("AI_BACK");
 			ai.stopsLeft = Host.Node("stop_left", go).AddComponent<MeshRenderer>();
 			ai.stopsRight = Host.Node("stop_right", go).AddComponent<MeshRenderer>();
 			ai.blinkerLeft = Host.Node("blinker_left", go).AddComponent<MeshRenderer>();

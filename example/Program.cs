@@ -1,12 +1,16 @@
 // Starts the game as Unity would: the game-server stand-in, the loader scene, then frames and the
 // player's input from standard input, one command a line:
-//   click NAME | key NAME | hold NAME SECONDS | type TEXT | wait SECONDS | show | quit
-// hold takes gas, brake, left, right or nitro (the race's pedals and buttons) or a key name.
+//   click NAME | tap NAME | slide NAME VALUE | drag DX DY | key NAME | hold NAME SECONDS | type TEXT
+//   | wait SECONDS | show | quit
+// click taps a button or other control by its label or name (`show` lists them), tap an object in the
+// world (the plate), drag moves one finger over the screen (the garage camera); hold takes gas, brake,
+// left, right (in the control mode that the settings chose) or nitro, or a key name.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -35,6 +39,36 @@ public static class Program
 					}
 					Host.Run(0.5f);
 					break;
+				case "tap":
+					Collider collider = Array.Find(Object.FindObjectsOfType<Collider>(), c => c.name == arg);
+					if (collider == null)
+					{
+						Console.WriteLine("nothing to tap: " + arg);
+						break;
+					}
+					Engine.Mouse(collider.gameObject, "OnMouseDown");
+					Engine.Step(1f / 30f);
+					Engine.Mouse(collider.gameObject, "OnMouseUp");
+					Host.Run(0.5f);
+					break;
+				case "slide":
+					string[] slide = arg.Split(' ');
+					Slider slider = Array.Find(Object.FindObjectsOfType<Slider>(), c => c.name == slide[0]);
+					if (slider == null)
+					{
+						Console.WriteLine("no slider " + slide[0]);
+						break;
+					}
+					slider.value = Seconds(slide[1]);
+					Host.Run(0.5f);
+					break;
+				case "drag":
+					string[] drag = arg.Split(' ');
+					Input.touches = new[] { new Touch { deltaPosition = new Vector2(Seconds(drag[0]), Seconds(drag[1])) } };
+					Engine.Step(1f / 30f);
+					Input.touches = new Touch[0];
+					Host.Run(0.5f);
+					break;
 				case "key":
 					Press(arg, true);
 					Engine.Step(1f / 30f);
@@ -59,7 +93,7 @@ public static class Program
 					Show();
 					break;
 				default:
-					Console.WriteLine("commands: click NAME, key NAME, hold NAME SECONDS, type TEXT, wait SECONDS, show, quit");
+					Console.WriteLine("commands: click NAME, tap NAME, slide NAME VALUE, drag DX DY, key NAME, hold NAME SECONDS, type TEXT, wait SECONDS, show, quit");
 					break;
 			}
 		}
@@ -72,10 +106,19 @@ public static class Program
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	// The pedals and buttons of the race are pointer handlers on InputController; the rest are keys.
+	// The pedals and buttons of the race are pointer handlers on InputController; the rest are keys. Each
+	// control mode steers its own way: tilt, the wheel dragged to full lock, the joystick's axes, buttons.
 	static void Press(string name, bool down)
 	{
 		InputController input = Object.FindObjectOfType<InputController>();
+		float side = name == "left" || name == "brake" ? -1f : 1f;
+		ControlMode mode = input == null ? ControlMode.BUTTONS : input.controlMode;
+		bool pedal = name == "gas" || name == "brake";
+		if (mode == ControlMode.JOYSTICK && (pedal || name == "left" || name == "right"))
+		{
+			Input.axes[pedal ? "Vertical" : "Horizontal"] = down ? side : 0f;
+			return;
+		}
 		switch (name)
 		{
 			case "gas":
@@ -85,10 +128,24 @@ public static class Program
 				if (down) input.brakePressed(); else input.brakeReleased();
 				break;
 			case "left":
-				input.steerLeftPressed(down);
-				break;
 			case "right":
-				input.steerRightPressed(down);
+				if (mode == ControlMode.GYRO)
+				{
+					Input.acceleration = new Vector3(down ? side : 0f, 0f, 0f);
+				}
+				else if (mode == ControlMode.STEERING_WHEEL)
+				{
+					input.steerPressed(down);
+					input.steerDragged(new PointerEventData { delta = new Vector2(down ? side * Screen.width / 20f : 0f, 0f) });
+				}
+				else if (name == "left")
+				{
+					input.steerLeftPressed(down);
+				}
+				else
+				{
+					input.steerRightPressed(down);
+				}
 				break;
 			case "nitro":
 				if (down) input.nitroPointerDown(); else input.nitroPointerUp();
@@ -105,8 +162,8 @@ public static class Program
 		Console.WriteLine("scene " + Application.loadedLevelName);
 		if (Application.loadedLevelName == "game" && GameController.carController != null)
 		{
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "race {0} speed {1:0} score {2:0} distance {3:0.00} km",
-				GameController.gameStatus, GameController.carController.currentSpeed, GameController.selfScore, GameController.carController.getDistance()));
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "race {0} speed {1:0} score {2:0} distance {3:0.00} km x {4:0.0}",
+				GameController.gameStatus, GameController.carController.currentSpeed, GameController.selfScore, GameController.carController.getDistance(), GameController.carController.transform.position.x));
 		}
 		else if (Application.loadedLevelName == "mainmenu")
 		{
@@ -124,7 +181,15 @@ public static class Program
 				texts.Add(text.name + ": " + text.text.Replace("\n", " "));
 			}
 		}
+		foreach (TextMesh text in Object.FindObjectsOfType<TextMesh>())
+		{
+			if (!string.IsNullOrEmpty(text.text))
+			{
+				texts.Add(text.name + ": " + text.text);
+			}
+		}
 		Console.WriteLine("texts " + string.Join(" | ", texts));
+		Console.WriteLine("buttons " + string.Join(" | ", Host.Tappable().ConvertAll(t => t.Key)));
 	}
 
 	public static void Start()

@@ -113,9 +113,9 @@ public class GarageTests : GameTest
 	{
 		GarageController g = Garage(0);
 		PlateCollider plate = g.currentCar.GetComponentInChildren<PlateCollider>();
-		Engine.Call(plate, "OnMouseDown", null);
+		Engine.Mouse(plate.gameObject, "OnMouseDown");
 		Engine.Step(0.1f);
-		Engine.Call(plate, "OnMouseUp", null);
+		Engine.Mouse(plate.gameObject, "OnMouseUp");
 		Tap.Button("Back");
 		Assert.Equal((MenuState.CARSELECT, true), (MenuController.menuState, GarageController.keyboard != null));
 		TouchScreenKeyboard.HostType("RACER 123456789");

@@ -21,7 +21,7 @@ public class StoreTests : GameTest
 		DataController data = Menu();
 		Host.Click("Store");
 		FreeOffer twitter = StoreController.instance.getOfferWithType(FreeOfferType.TWITTER);
-		twitter.buttonClicked();
+		Tap.Button("FOLLOW");
 		twitter.buttonClicked();
 		Assert.Equal(500, data.coins);
 		Assert.False(twitter.gameObject.activeSelf);

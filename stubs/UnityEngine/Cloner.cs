@@ -150,7 +150,17 @@ namespace UnityEngine
 
 		static object Copy(object value, Dictionary<object, object> map)
 		{
-			if (value == null || value is string || value is Delegate || value.GetType().IsValueType)
+			if (value is Delegate calls)
+			{
+				// A listener on an object of the copied tree calls that object's copy, as a persistent one does.
+				Delegate copy = null;
+				foreach (Delegate call in calls.GetInvocationList())
+				{
+					copy = Delegate.Combine(copy, call.Target is Object target && map.TryGetValue(target, out object mapped) ? Delegate.CreateDelegate(call.GetType(), mapped, call.Method) : call);
+				}
+				return copy;
+			}
+			if (value == null || value is string || value.GetType().IsValueType)
 			{
 				return value;
 			}

@@ -418,6 +418,18 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
+		// The host's touch on an object's collider: Unity sends OnMouseDown, then OnMouseUp, to its scripts.
+		public static void Mouse(GameObject go, string message)
+		{
+			foreach (Component c in go.components.ToArray())
+			{
+				if (c.live)
+				{
+					Call(c, message, null);
+				}
+			}
+		}
+
 		// Sends a message by name to one component, whatever its access, as Unity does.
 		public static object Call(Component target, string message, object arg)
 		{
