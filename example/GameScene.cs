@@ -173,9 +173,9 @@ public static class GameScene
 			hud.nearPassTexts[i].gameObject.AddComponent<Shadow>();
 		}
 		hud.notificationForHighSpeedGO = Hidden("highSpeed", hud.container);
-		hud.notificationForHighSpeedGO.AddComponent<NotificationWidget>();
+		hud.notificationForHighSpeedText = Host.Node("label", hud.notificationForHighSpeedGO).AddComponent<Text>();
 		hud.notificationForWrongLaneGO = Hidden("wrongLane", hud.container);
-		hud.notificationForWrongLaneGO.AddComponent<NotificationWidget>();
+		hud.notificationForWrongLaneText = Host.Node("label", hud.notificationForWrongLaneGO).AddComponent<Text>();
 		hud.brokenGlassLeftGO = Hidden("brokenGlassLeft", hud.container);
 		hud.brokenGlassLeftGO.AddComponent<RawImage>();
 		hud.brokenGlassRightGO = Hidden("brokenGlassRight", hud.container);

@@ -203,19 +203,19 @@ public static class MainMenu
 		Host.Button("Back", ui, l.buttonBackClicked);
 	}
 
-	// Mode select, in the order the high scores are indexed.
+	// Mode select, in the order the high scores are indexed: one way, two way, free ride, time attack.
 	static void Modes(GameObject canvas)
 	{
 		ModeSelectController s = Host.Add<ModeSelectController>(canvas);
 		GameObject ui = s.containerGO = Panel("ModesUI", s.gameObject);
 		s.gameModes = new[]
 		{
-			new GameModeData { id = "freeride4", gameType = GameType.FREE_RIDE, laneType = LaneType.FOURLANES },
-			new GameModeData { id = "freeride2", gameType = GameType.FREE_RIDE, laneType = LaneType.TWOLANES },
-			new GameModeData { id = "endless", gameType = GameType.ENDLESS, laneType = LaneType.FOURLANES },
+			new GameModeData { id = "oneway", gameType = GameType.ENDLESS, laneType = LaneType.FOURLANES },
+			new GameModeData { id = "twoway", gameType = GameType.ENDLESS, laneType = LaneType.TWOLANES },
+			new GameModeData { id = "freeride", gameType = GameType.FREE_RIDE, laneType = LaneType.FOURLANES },
 			new GameModeData { id = "timeattack", gameType = GameType.TIME_ATTACK, laneType = LaneType.TWOLANES }
 		};
-		string[] names = { "FreeRide4", "FreeRide2", "Endless", "TimeAttack" };
+		string[] names = { "OneWay", "TwoWay", "FreeRide", "TimeAttack" };
 		for (int i = 0; i < names.Length; i++)
 		{
 			GameModeData mode = s.gameModes[i];

@@ -1,6 +1,7 @@
 // The host's recorder of opponents (`dotnet run --project example -- record`, run in the project folder):
-// one multiplayer race per room through the scenes against an empty recording, saved by the game to
-// the game-server stand-in; a second user then finds those games there and they go to data/opponents.json.
+// for each car the matching can pick (every model but the last), one multiplayer race per room through the
+// scenes against an empty recording, saved by the game to the game-server stand-in; a second user then
+// finds those games there and they go to data/opponents.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,52 +15,79 @@ public static class Recorder
 
 	public static void Run()
 	{
-		NewUser();
+		string racer = NewUser();
 		Program.Start();
 		Host.Run(3f);
-		Tap("BonusClose");
-		Tap("Multiplayer");
-		Tap("Next");
-		foreach (MultiPlayerGameType room in ApplicationController.instance.syncedData.gameTypes)
+		List<string> models = ApplicationController.instance.cars.ConvertAll(c => c.model);
+		models.RemoveAt(models.Count - 1);
+		List<GameData> games = new List<GameData>();
+		foreach (string model in models)
 		{
-			if (!DataController.instance.isLevelUnlocked(room.Level))
+			Tap("BonusClose");
+			Tap("Multiplayer");
+			while (GarageController.instance.currentCar.model != model)
 			{
-				Tap(room.Name);
-				Tap(I2.Loc.ScriptLocalization.yes);
+				Tap("NextCar");
 			}
-			Tap(room.Name);
-			using (Engine.Build())
+			Tap("Buy");
+			Tap("Next");
+			foreach (MultiPlayerGameType room in ApplicationController.instance.syncedData.gameTypes)
 			{
-				Blank(room.RoomID);
+				Race(room, models);
 			}
-			Host.Click("Random");
-			while (Application.loadedLevelName != "game" || GameController.gameStatus != GameStatus.INGAME)
+			// Another user finds these games on the server, as the matching would; then the racer goes on.
+			NewUser();
+			Program.StartGame();
+			Host.Run(3f);
+			MultiplayerConnection.GameReady += games.Add;
+			foreach (MultiPlayerGameType room in ApplicationController.instance.syncedData.gameTypes)
 			{
+				MultiplayerConnection.SelectedRoomType = room;
+				MultiplayerConnection.Instance.FindRandomOpponent();
 				Host.Run(0.1f);
 			}
-			Drive();
+			MultiplayerConnection.GameReady -= games.Add;
+			Environment.SetEnvironmentVariable("GAME_DATA_DIR", racer);
+			Program.StartGame();
 			Host.Run(3f);
-			Console.WriteLine("raced " + room.Name + ": " + GameController.multiplayerSelfFinishTime.ToString("0.0") + " s");
-			Tap("Exit");
-			Tap("Exit");
 		}
-		NewUser();
-		Program.StartGame();
-		Host.Run(3f);
-		List<GameData> games = new List<GameData>();
-		MultiplayerConnection.GameReady += games.Add;
-		foreach (MultiPlayerGameType room in ApplicationController.instance.syncedData.gameTypes)
-		{
-			MultiplayerConnection.SelectedRoomType = room;
-			MultiplayerConnection.Instance.FindRandomOpponent();
-			Host.Run(0.1f);
-		}
-		// Room 0 replays the games as they are; the other rooms look their recording up by "<model>_<room>".
-		List<CarDataWithModelAndRoom> cars = games.FindAll(g => g.RoomID > 0).ConvertAll(g => new CarDataWithModelAndRoom { Name = g.Opponent.CarData.CarModel + "_" + g.RoomID, Data = g.MultiplayerData });
-		string json = JsonConvert.SerializeObject(new { games = games.FindAll(g => g.RoomID == 0), cars }, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+		// Room 0 replays the first model's games as they are; the rest are looked up by "<model>_<room>".
+		List<CarDataWithModelAndRoom> cars = games.FindAll(g => g.RoomID > 0 || g.Opponent.CarData.CarModel != models[0]).ConvertAll(g => new CarDataWithModelAndRoom { Name = g.Opponent.CarData.CarModel + "_" + g.RoomID, Data = g.MultiplayerData });
+		string json = JsonConvert.SerializeObject(new { games = games.FindAll(g => g.RoomID == 0 && g.Opponent.CarData.CarModel == models[0]), cars }, Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 		File.WriteAllText(Path.Combine("data", "opponents.json"), json);
 		Console.WriteLine("wrote data/opponents.json: " + games.Count + " recordings");
 		GameServer.GameServerHost.Stop();
+	}
+
+	// One race in the room, unlocked first if it is locked, back to the rooms after the finish.
+	static void Race(MultiPlayerGameType room, List<string> models)
+	{
+		if (!DataController.instance.isLevelUnlocked(room.Level))
+		{
+			Tap(room.Name);
+			Tap(I2.Loc.ScriptLocalization.yes);
+		}
+		Tap(room.Name);
+		using (Engine.Build())
+		{
+			Blank(room.RoomID, models);
+		}
+		Host.Click("Random");
+		while (Application.loadedLevelName != "game")
+		{
+			Host.Run(0.1f);
+		}
+		// The race counts down from its start; the status the last scene left is no sign of it.
+		Host.Run(0.5f);
+		while (GameController.gameStatus != GameStatus.INGAME)
+		{
+			Host.Run(0.1f);
+		}
+		Drive();
+		Host.Run(3f);
+		Console.WriteLine("raced " + ApplicationController.selectedCar + " in " + room.Name + ": " + GameController.multiplayerSelfFinishTime.ToString("0.0") + " s");
+		Tap("Exit");
+		Tap("Exit");
 	}
 
 	static void Tap(string name)
@@ -68,19 +96,21 @@ public static class Recorder
 		Host.Run(0.5f);
 	}
 
-	static void NewUser()
+	static string NewUser()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "recorder-" + Guid.NewGuid().ToString("N")));
+		string folder = Path.Combine(Path.GetTempPath(), "recorder-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
+		return folder;
 	}
 
 	// The opponent the game would replay, with nothing recorded: the matching picks it as it picks a recorded
 	// one. One seed for all: the other rooms replay their recording with the traffic of the game picked in room 0.
-	static void Blank(int room)
+	static void Blank(int room, List<string> models)
 	{
 		GameData game = new GameData { Seed = 7, IsPlayer1 = true, MultiplayerData = new MultiplayerData(new byte[0], null) };
 		game.Opponent = new GameUserData { Name = "", Country = "", PictureURL = "", CarData = new MultiPlayerCarData("golf_r4", 0, 0, 0, 0f, 0f, 0f, 0f, 0f) };
 		Host.Add<GameDataHolder>().Data = new List<GameData> { game };
-		Host.Add<CarDataHolder>().CarDataList = new List<CarDataWithModelAndRoom> { new CarDataWithModelAndRoom { Name = "golf_r4_" + room, Data = game.MultiplayerData } };
+		Host.Add<CarDataHolder>().CarDataList = models.ConvertAll(model => new CarDataWithModelAndRoom { Name = model + "_" + room, Data = game.MultiplayerData });
 	}
 
 	// Holds the gas and steers into the lane with the most room ahead, frame by frame, until the finish.

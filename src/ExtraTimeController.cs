@@ -46,6 +46,7 @@ public class ExtraTimeController : MonoBehaviour
         foreach(ExtraTime extraTime in extraTimes) {
             // Parks every strip far behind the start; the next spawn is placed at z 100 again.
             extraTime.transform.position = new Vector3(0f, 0f, -2000f);
+            extraTime.changeSize(extraTime.length);
         }
     }
 

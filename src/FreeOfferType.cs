@@ -1,5 +1,5 @@
 /// <summary>
-/// Numbered 0 to 6 in order. Reordering renumbers every later member.
+/// Numbered 0 to 7 in order. Reordering renumbers every later member.
 /// </summary>
 public enum FreeOfferType
 {

@@ -99,9 +99,9 @@ public class GameOverController : MonoBehaviour {
         // off.
         newHighScore.enabled = false;
         bool newHighscoreAcquired = false;
-        // Only FREE_RIDE and TIME_ATTACK keep a local record. Other game types submit only the
+        // Only ENDLESS and TIME_ATTACK keep a local record. Other game types submit only the
         // overall distance below.
-        if(ApplicationController.gameType == GameType.FREE_RIDE) {
+        if(ApplicationController.gameType == GameType.ENDLESS) {
             // ONEWAY has its own board and record. Every other lane type shares the TWOWAY ones.
             if(ApplicationController.laneType == LaneType.FOURLANES) {
                 if(CyraRex.PGS.IsSignedIn) {
@@ -291,9 +291,10 @@ public class GameOverController : MonoBehaviour {
     }
 
     void Update() {
-        // Both bounds are strict. Before the first game over, start and end are both 0, so nothing
+        // The start bound is strict; the first frame at or past the end still runs, so the rows end
+        // on their full values. Before the first game over, start and end are both 0, so nothing
         // updates.
-        if(Time.time > coinAnimationStartTime && Time.time < coinAnimationEndTime) {
+        if(Time.time > coinAnimationStartTime && Time.time - Time.deltaTime < coinAnimationEndTime) {
             // Rows count up over 0.5 s each, starting 0.2 s apart. Mathf.Lerp clamps its fraction,
             // so unstarted rows show +0 and finished ones hold their full value. For example, at
             // 0.5 s the distance row is at (0.5 − 0.2) / 0.5 = 60%.

@@ -572,7 +572,7 @@ public class InGameController : MonoBehaviour
 					if (!notificationForHighSpeedGO.activeSelf) {
 						notificationForHighSpeedGO.SetActive(true);
 					}
-					notificationForHighSpeedGO.GetComponent<NotificationWidget>().Prepare(NotificationType.NEAR_PASS, ScriptLocalization.highspeed + "  " + GameController.currentHighSpeedDuration.ToString("0.0") + " " + ScriptLocalization.seconds);
+					notificationForHighSpeedText.text = ScriptLocalization.highspeed + "  " + GameController.currentHighSpeedDuration.ToString("0.0") + " " + ScriptLocalization.seconds;
 				} else {
 					if (notificationForHighSpeedGO.activeSelf) {
 						notificationForHighSpeedGO.SetActive(false);
@@ -585,7 +585,7 @@ public class InGameController : MonoBehaviour
 						if (!notificationForWrongLaneGO.activeSelf) {
 							notificationForWrongLaneGO.SetActive(true);
 						}
-						notificationForWrongLaneGO.GetComponent<NotificationWidget>().Prepare(NotificationType.OPPOSITE_DIRECTION, ScriptLocalization.wronglane + "  " + GameController.currentOppositeLaneDuration.ToString("0.0") + " " + ScriptLocalization.seconds);
+						notificationForWrongLaneText.text = ScriptLocalization.wronglane + "  " + GameController.currentOppositeLaneDuration.ToString("0.0") + " " + ScriptLocalization.seconds;
 					} else {
 						if (notificationForWrongLaneGO.activeSelf) {
 							notificationForWrongLaneGO.SetActive(false);

@@ -62,6 +62,10 @@ public class PromotionController : MonoBehaviour {
 					StoreController.grantPurchase(currentPromotion.SKU, currentPromotion.coins, currentPromotion.tickets, currentPromotion.carModel, currentPromotion.noAD, DataController.CoinTransactionType.PROMOTION);
 					hide();
 				}
+				else {
+					PopupController.display(I2.Loc.ScriptLocalization.error, string.Format(I2.Loc.ScriptLocalization.payment_failed, message));
+					PopupController.addButton(I2.Loc.ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
+				}
 			});
 		}
 	}

@@ -191,6 +191,17 @@ public class TrafficController : MonoBehaviour {
 		// Free ride keeps its count and has no growth coroutine.
 		if(ApplicationController.gameType != GameType.FREE_RIDE)
 			maxAICount = 5;
+		if(ApplicationController.gameType == GameType.FREE_RIDE) {
+			// For example, with upgradedMaxSpeed 200 and freeModeSpeed 0.5 the factor is 0.8,
+			// giving 160 and a speed range of 110 to 150.
+			minSpeed = this.carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 50f;
+			maxSpeed = this.carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 10f;
+		}
+		else {
+			// For example, upgradedMaxSpeed 200 gives 50 to 90.
+			minSpeed = 10f + this.carController.cachedCarData.upgradedMaxSpeed / 5f;
+			maxSpeed = 50f + this.carController.cachedCarData.upgradedMaxSpeed / 5f;
+		}
 	}
 	
 	private void Start() {
@@ -202,17 +213,6 @@ public class TrafficController : MonoBehaviour {
 			usableAI.Add(aIController);
 			aIController.trafficController = this;
 			aIController.Setup();
-		}
-		if(ApplicationController.gameType == GameType.FREE_RIDE) {
-			// For example, with upgradedMaxSpeed 200 and freeModeSpeed 0.5 the factor is 0.8,
-			// giving 160 and a speed range of 110 to 150.
-			minSpeed = this.carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 50f;
-			maxSpeed = this.carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 10f;
-		}
-		else {
-			// For example, upgradedMaxSpeed 200 gives 50 to 90.
-			minSpeed = 10f + this.carController.cachedCarData.upgradedMaxSpeed / 5f;
-			maxSpeed = 50f + this.carController.cachedCarData.upgradedMaxSpeed / 5f;
 		}
 		// Runs after the pool is filled, so every car starts parked.
 		resetTraffic();

@@ -4,12 +4,12 @@ using Xunit;
 
 public class GameOverTests : GameTest
 {
-	static void CrashAndDecline()
+	static void CrashAndDecline(float dt = 1f / 30f)
 	{
 		Assert.True(Race.Crash());
 		Host.Run(0.2f);
 		Tap.Button("NoThanks");
-		Host.Run(1.5f);
+		Host.Run(1.5f, dt);
 		Assert.True(GameOverController.isOpen);
 	}
 
@@ -27,12 +27,14 @@ public class GameOverTests : GameTest
 		Assert.True(Race.Drive(() => Race.Car.maxGasDuration > 20.5f, 30f, Race.Beside));
 		Race.Drive(() => false, 1f, () => -2.5f);
 		TrafficController.instance.maxAICount = 5;
-		CrashAndDecline();
+		// At 12 frames a second the count's last frame falls past its end: it still shows the full amount.
+		CrashAndDecline(1f / 12f);
 		float score = GameController.getFinalScore(), km = GameController.getFinalDistance();
 		int coins = (int)(score / 100f) + (int)(km * 100f) + GameController.getFinalNearPass() * 20 + (int)(GameController.finalHighspeedDuration * 10f) + (int)(GameController.finalWrongLaneDuration * 4f);
 		Assert.True(GameController.getFinalNearPass() > 0 && GameController.finalHighspeedDuration > 0f && GameController.finalWrongLaneDuration > 0f);
 		Assert.Equal(coins, data.coins);
-		Host.Run(2f);
+		Host.Run(2f, 1f / 12f);
+		Assert.Equal("+" + coins, GameOverController.instance.totalCoinsLabel.text);
 		Assert.Equal((coins, (int)score, km, true), (data.coins, data.highscoreForTimeAttack, data.highscoreForMaxDistance, GameOverController.instance.newHighScore.enabled));
 		// Signed in, the scores and the coins go to the leaderboards and events; achievements unlock.
 		Assert.Equal(((long)score, (long)(km * 100f), coins), (PGS.scores["YOUR_PGS_LEADERBOARD_ID_TIME_ATTACK"], PGS.scores["YOUR_PGS_LEADERBOARD_ID_DISTANCE_OVERALL"], PGS.events["YOUR_PGS_EVENT_ID_COINS_COLLECTED"]));
@@ -65,5 +67,22 @@ public class GameOverTests : GameTest
 		Host.Run(2f);
 		CrashAndDecline();
 		Assert.Equal(shown + 5, Adunion4Unity.interstitials.Count);
+	}
+
+	[Fact]
+	public void OneWayRunBecomesTheRecordThatTheModeScreenShows()
+	{
+		Race.Start(GameType.ENDLESS);
+		CrashAndDecline();
+		int score = (int)GameController.getFinalScore();
+		Assert.Equal((score, 0), (DataController.instance.highscoreForOneWay, DataController.instance.highscoreForTwoWay));
+		Tap.Button("Home");
+		Host.Run(2f);
+		foreach (string name in new[] { "Play", "Next", "village" })
+		{
+			Tap.Button(name);
+		}
+		Assert.True(score > 0);
+		Assert.Equal(score.ToString(), ModeSelectController.instance.gameModes[0].highScoreLabel.text);
 	}
 }

@@ -23,6 +23,8 @@ public abstract class GameTest
 		PlayerPrefs.Reload();
 		Engine.Reset();
 		ResetStatics();
+		// One seed for every test, as for a new process of the game: the same traffic and prizes on every run.
+		UnityEngine.Random.seed = 1;
 	}
 
 	static void ResetStatics()

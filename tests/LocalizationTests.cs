@@ -90,5 +90,11 @@ public class LocalizationTests : GameTest, IDisposable
 		Host.Click("Settings");
 		Host.Run(0.2f);
 		Assert.Equal("English", settings.languageList.transform.Find("label").GetComponent<Text>().text);
+		// The choice is kept: the next start of the app comes back in it.
+		Choose(settings.languageList, "Capitals");
+		typeof(LocalizationManager).GetField("current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Program.StartGame();
+		Host.Run(3f);
+		Assert.Equal("Capitals", LocalizationManager.CurrentLanguage);
 	}
 }

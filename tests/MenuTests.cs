@@ -73,7 +73,7 @@ public class MenuTests : GameTest
 		Tap.Button("Play");
 		Tap.Button("Next");
 		Tap.Button("Next");
-		Tap.Button("Endless");
+		Tap.Button("OneWay");
 		Host.Run(1f);
 		Assert.Equal(("game", GameType.ENDLESS, "village"), (Application.loadedLevelName, ApplicationController.gameType, ApplicationController.selectedLevel));
 	}
@@ -200,9 +200,9 @@ public class MenuTests : GameTest
 	{
 		Levels(0);
 		Tap.Button("village");
-		Tap.Button("FreeRide2");
+		Tap.Button("FreeRide");
 		Host.Run(3f);
-		Assert.Equal((GameType.FREE_RIDE, LaneType.TWOLANES, 0f), (ApplicationController.gameType, ApplicationController.laneType, Time.timeScale));
+		Assert.Equal((GameType.FREE_RIDE, LaneType.FOURLANES, 0f), (ApplicationController.gameType, ApplicationController.laneType, Time.timeScale));
 		FreeModeSettingsController free = FreeModeSettingsController.instance;
 		free.speedSlider.value = 0.8f;
 		free.densitySlider.value = 0.5f;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 using Xunit;
 
@@ -43,12 +44,20 @@ public class MeshToolTests : GameTest
 	}
 
 	[Fact]
-	public void UVImageIsWrittenAsPng()
+	public void UVImageDrawsTheTriangleEdges()
 	{
 		MUtil_MeshMaster master = Quad(MUtil_MeshEditMode.vertices);
-		byte[] written = null;
-		MUtil_UVImage.createFromMesh(master.getMesh(), 0, 64, 64, "uv.png", (path, bytes) => written = bytes);
-		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, written[..4]);
+		byte[] png = null;
+		MUtil_UVImage.createFromMesh(master.getMesh(), 0, 64, 64, "uv.png", (path, bytes) => png = bytes);
+		// The pixels: one IDAT chunk after signature and header; each row a filter byte and RGBA, the top row first.
+		MemoryStream raw = new MemoryStream();
+		using (ZLibStream z = new ZLibStream(new MemoryStream(png, 41, png[33] << 24 | png[34] << 16 | png[35] << 8 | png[36]), CompressionMode.Decompress))
+		{
+			z.CopyTo(raw);
+		}
+		int Red(int x, int y) => raw.ToArray()[(63 - y) * (64 * 4 + 1) + 1 + x * 4];
+		// On the quad's diagonal edge, and inside its lower triangle.
+		Assert.Equal((255, 0), (Red(32, 32), Red(40, 20)));
 	}
 
 	[Fact]

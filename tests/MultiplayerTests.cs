@@ -86,6 +86,20 @@ public class MultiplayerTests : GameTest
 	}
 
 	[Fact]
+	public void RandomMatchingFindsAnOpponentForTheLastCar()
+	{
+		ToRooms(1000000);
+		Tap.Button("Back");
+		Tap.Button("PrevCar");
+		Tap.Button("Buy");
+		Tap.Button("Next");
+		Tap.Button("Village");
+		Tap.Button("Random");
+		ToRace();
+		Assert.Equal(("game", "viper_gts"), (Application.loadedLevelName, ApplicationController.selectedCar));
+	}
+
+	[Fact]
 	public void FirstToTheTargetWinsTwiceTheBetAndTheRaceIsSaved()
 	{
 		ToRooms(10000);

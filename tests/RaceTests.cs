@@ -70,7 +70,7 @@ public class RaceTests : GameTest
 	{
 		Program.Start();
 		Host.Run(3f);
-		foreach (string name in new[] { "BonusClose", "Play", "Next", "village", "Endless" })
+		foreach (string name in new[] { "BonusClose", "Play", "Next", "village", "OneWay" })
 		{
 			Tap.Button(name);
 		}
@@ -203,10 +203,14 @@ public class RaceTests : GameTest
 		float left = GameController.timeAttackLeftTime;
 		Race.Drive(() => false, 0.2f, Strip);
 		Assert.True(GameController.timeAttackLeftTime > left);
-		// Left from the strip, the next time attack starts from a full clock that counts down.
-		Application.LoadLevel("game");
+		// Restarted from the strip, the time attack starts from a full clock that counts down, and the
+		// strips' hit areas go where the strips went.
+		Tap.Button("Pause");
+		Tap.Button("Restart");
+		Tap.Button("Yes");
 		Host.Run(2.5f);
 		Assert.InRange(GameController.timeAttackLeftTime, 58f, 59.5f);
+		Assert.All(ExtraTimeController.instance.extraTimes, e => Assert.Equal(e.transform.position.z, e.rect.y));
 		Assert.False(InGameController.instance.distanceAmountLabel.enabled);
 		// Off the gas, clear of the oncoming lanes, the clock runs out: the run ends as after a crash.
 		Race.Pads.gasReleased();
@@ -244,6 +248,14 @@ public class RaceTests : GameTest
 			Assert.Equal((GameStatus.INGAME, false, false), (GameController.gameStatus, ExtraLifeUIController.isOpen, GameOverController.isOpen));
 			Assert.NotEqual(CarStatus.CRASHED, Race.Car.carStatus);
 		}
+		// A restart goes through the settings again: full speed puts traffic at the car's top speed, less 50 to 10.
+		Tap.Button("Pause");
+		Tap.Button("Restart");
+		FreeModeSettingsController.instance.speedSlider.value = 1f;
+		Tap.Button("FreeStart");
+		Host.Run(2f);
+		Assert.NotEmpty(TrafficController.instance.activeAI);
+		Assert.All(TrafficController.instance.activeAI, a => Assert.InRange(a.speed, Race.Car.cachedCarData.upgradedMaxSpeed - 50f, Race.Car.cachedCarData.upgradedMaxSpeed - 10f));
 	}
 
 	[Fact]

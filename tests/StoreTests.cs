@@ -76,7 +76,7 @@ public class StoreTests : GameTest
 		Assert.Equal(TimeSpan.FromSeconds(PromotionController.timeLeft).ToString(@"mm\:ss"), PromotionController.instance.timeLeftLabel.text);
 		Host.Click("PromoBuy");
 		Host.Run(0.5f);
-		Assert.Equal((0, 0, true), (data.coins, data.tickets, PromotionController.isOpen));
+		Assert.Equal((0, 0, true, true), (data.coins, data.tickets, PromotionController.isOpen, PopupController.isOpen));
 		IAPManager.testAnswersPaid = true;
 		Host.Click("PromoBuy");
 		Host.Run(0.5f);

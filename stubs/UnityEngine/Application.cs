@@ -46,12 +46,6 @@ namespace UnityEngine
 			LoadLevel(levels[index]);
 		}
 
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			LoadLevel(name);
-			return Engine.LoadSceneAsync(name);
-		}
-
 		// Levels that ship in asset bundles, named by the host: loadable once their bundle is cached.
 		public static readonly List<string> streamedLevels = new List<string>();
 

@@ -104,10 +104,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return enabledValue && owner.activeInHierarchy; }
-		}
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		{
 			public string method;
 			public float due;
-			public float repeat;
 		}
 
 		class Building : IDisposable
@@ -40,7 +39,6 @@ namespace UnityEngine
 		static int buildDepth;
 		static float fixedTime;
 		static string sceneToLoad;
-		static AsyncOperation sceneOperation;
 
 		// Called with a scene's name after the old scene is gone: the host builds that scene's objects.
 		public static Action<string> sceneBuilder;
@@ -89,14 +87,7 @@ namespace UnityEngine
 				{
 					if (i.due <= Time.time && m.invocations.Contains(i) && !m.destroyed)
 					{
-						if (i.repeat < 0f)
-						{
-							m.invocations.Remove(i);
-						}
-						else
-						{
-							i.due += Math.Max(i.repeat, 0.0001f);
-						}
+						m.invocations.Remove(i);
 						Call(m, i.method, null);
 					}
 				}
@@ -207,12 +198,6 @@ namespace UnityEngine
 			sceneToLoad = name;
 		}
 
-		internal static AsyncOperation LoadSceneAsync(string name)
-		{
-			sceneToLoad = name;
-			return sceneOperation = new AsyncOperation();
-		}
-
 		static void LoadNow()
 		{
 			string name = sceneToLoad;
@@ -229,11 +214,6 @@ namespace UnityEngine
 			using (Build())
 			{
 				sceneBuilder?.Invoke(name);
-			}
-			if (sceneOperation != null)
-			{
-				sceneOperation.isDone = true;
-				sceneOperation = null;
 			}
 		}
 

@@ -51,39 +51,9 @@ namespace UnityEngine
 			coroutines.FindAll(c => c.methodName == methodName).ForEach(c => c.done = true);
 		}
 
-		public void StopAllCoroutines()
-		{
-			coroutines.ForEach(c => c.done = true);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
-			invocations.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invocations.Add(new Engine.Invocation { method = methodName, due = Time.time + time, repeat = repeatRate });
-		}
-
-		public void CancelInvoke()
-		{
-			invocations.Clear();
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			invocations.RemoveAll(i => i.method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return invocations.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return invocations.Exists(i => i.method == methodName);
+			invocations.Add(new Engine.Invocation { method = methodName, due = Time.time + time });
 		}
 
 		public static void print(object message)
@@ -112,16 +82,6 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -162,8 +122,6 @@ namespace UnityEngine
 					return Time.time >= resumeAt;
 				case Coroutine c:
 					return c.done;
-				case AsyncOperation op:
-					return op.isDone;
 				case WWW www:
 					return www.isDone;
 				default:

@@ -100,11 +100,6 @@ namespace UnityEngine
 			Engine.Destroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			Transform t = target is GameObject go ? go.transform : (target as Component)?.transform;

@@ -41,11 +41,6 @@ namespace UnityEngine
 			values = null;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			Values.Remove(key);

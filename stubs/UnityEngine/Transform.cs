@@ -81,11 +81,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentValue == null ? 0 : parentValue.children.IndexOf(this);
-		}
-
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -103,18 +98,6 @@ namespace UnityEngine
 		public Transform FindChild(string path)
 		{
 			return Find(path);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.parentValue)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public Matrix4x4 localToWorldMatrix
@@ -183,11 +166,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(point);
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
 		}
 
 		public void Translate(Vector3 translation)

@@ -1,4 +1,5 @@
-// Stand-in for I2 Localization's LocalizationManager: terms read from src/I2/Loc/Languages.json (copied to the output folder).
+// Stand-in for I2 Localization's LocalizationManager: terms read from src/I2/Loc/Languages.json (copied to the output folder);
+// the chosen language is kept in PlayerPrefs and read back on first use.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,7 @@ namespace I2.Loc
 		public static event OnLocalizeCallback OnLocalizeEvent;
 
 		static Dictionary<string, Language> languages;
-		static string current = "English";
+		static string current;
 
 		static Dictionary<string, Language> Languages
 		{
@@ -36,7 +37,15 @@ namespace I2.Loc
 
 		public static string CurrentLanguage
 		{
-			get { return current; }
+			get
+			{
+				if (current == null)
+				{
+					current = PlayerPrefs.GetString("I2 Language", "English");
+					current = HasLanguage(current) ? current : "English";
+				}
+				return current;
+			}
 			set
 			{
 				if (!HasLanguage(value))
@@ -44,6 +53,7 @@ namespace I2.Loc
 					return;
 				}
 				current = value;
+				PlayerPrefs.SetString("I2 Language", value);
 				foreach (Localize l in UnityEngine.Object.FindObjectsOfType<Localize>())
 				{
 					l.OnLocalize(true);
@@ -54,7 +64,7 @@ namespace I2.Loc
 
 		public static string CurrentLanguageCode
 		{
-			get { return Languages[current].code; }
+			get { return Languages[CurrentLanguage].code; }
 		}
 
 		public static bool HasLanguage(string language, bool allowDiscardingRegion = true, bool initialize = true)
@@ -70,7 +80,7 @@ namespace I2.Loc
 		// A term that the data lacks reads as null.
 		public static string GetTermTranslation(string term, bool fixForRTL = false)
 		{
-			return term != null && Languages[current].terms.TryGetValue(term, out string text) ? text : null;
+			return term != null && Languages[CurrentLanguage].terms.TryGetValue(term, out string text) ? text : null;
 		}
 	}
 }

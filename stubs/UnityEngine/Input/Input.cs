@@ -19,11 +19,6 @@ namespace UnityEngine
 			Set((int)key, pressed);
 		}
 
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			Set(323 + button, pressed);
-		}
-
 		static void Set(int code, bool pressed)
 		{
 			if (pressed ? held.Add(code) : held.Remove(code))
@@ -43,11 +38,6 @@ namespace UnityEngine
 		static bool At(Dictionary<int, int> frames, int code)
 		{
 			return frames.TryGetValue(code, out int frame) && frame == Time.frameCount;
-		}
-
-		public static bool GetKey(KeyCode key)
-		{
-			return held.Contains((int)key);
 		}
 
 		public static bool GetKeyDown(KeyCode key)

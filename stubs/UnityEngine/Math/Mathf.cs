@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
 
 		public static float SmoothStep(float from, float to, float t)
 		{

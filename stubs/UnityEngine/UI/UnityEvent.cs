@@ -17,11 +17,6 @@ namespace UnityEngine.Events
 			calls += call;
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			calls -= call;
-		}
-
 		public void RemoveAllListeners()
 		{
 			calls = null;
@@ -41,11 +36,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			calls += call;
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			calls -= call;
 		}
 
 		public void RemoveAllListeners()
