@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
@@ -107,7 +108,7 @@ public static class Host
 				}
 				if (typeof(Object).IsAssignableFrom(f.FieldType) && !(value as Object))
 				{
-					f.SetValue(target, Make(f.FieldType, f.Name, owner));
+					f.SetValue(target, Make(f.FieldType, f.Name, Part(target, f.Name) ?? owner));
 				}
 				else if (depth < 3 && value is IList list)
 				{
@@ -143,6 +144,24 @@ public static class Host
 			}
 		}
 		return owner;
+	}
+
+	// A part named as a panel of its owner begins (purchasePrice in purchasePriceContainerGO) goes inside that
+	// panel, the one with the longest such name.
+	static GameObject Part(object target, string name)
+	{
+		GameObject part = null;
+		int longest = 0;
+		foreach (FieldInfo f in target.GetType().GetFields())
+		{
+			string stem = Regex.Replace(f.Name, "(Container)?GO$", "");
+			if (f.FieldType == typeof(GameObject) && stem != f.Name && f.Name != name && name.StartsWith(stem) && stem.Length > longest && f.GetValue(target) as GameObject)
+			{
+				part = (GameObject)f.GetValue(target);
+				longest = stem.Length;
+			}
+		}
+		return part;
 	}
 
 	static Object Make(Type type, string name, GameObject owner)
