@@ -137,9 +137,9 @@ public static class MainMenu
 		g.upgradesTab = Tab("Upgrades", GarageTabType.Upgrades, ui, g, false);
 		foreach (string stat in new[] { "maxSpeed", "acceleration", "handling", "braking", "nitro" })
 		{
-			string name = "Upgrade" + char.ToUpper(stat[0]) + stat.Substring(1);
-			Host.Button(name, g.upgradesTab.container, () => g.buttonUpgradeClicked(stat));
-			typeof(GarageController).GetField(char.ToLower(name[0]) + name.Substring(1) + "CoinLabel").SetValue(g, Host.Node(name + "Price", g.upgradesTab.container).AddComponent<Text>());
+			string title = char.ToUpper(stat[0]) + stat.Substring(1);
+			Host.Button("Upgrade" + title, g.upgradesTab.container, () => g.buttonUpgradeClicked(stat));
+			typeof(GarageController).GetField("upgrade" + title + "CoinLabel").SetValue(g, Host.Node("Upgrade" + title + "Price", g.upgradesTab.container).AddComponent<Text>());
 		}
 		g.carColorPrefab = Item("CarColor", false);
 		g.carDecalPrefab = Item("CarDecal", true);

@@ -108,7 +108,7 @@ public static class Program
 
 	// The pedals and buttons of the race are pointer handlers on InputController; the rest are keys. Each
 	// control mode steers its own way: tilt, the wheel dragged to full lock, the joystick's axes, buttons.
-	static void Press(string name, bool down)
+	public static void Press(string name, bool down)
 	{
 		InputController input = Object.FindObjectOfType<InputController>();
 		float side = name == "left" || name == "brake" ? -1f : 1f;

@@ -163,31 +163,25 @@ public class RaceTests : GameTest
 	{
 		Race.Start(GameType.ENDLESS, 0);
 		DataController data = DataController.instance;
-		Action<bool>[] right =
-		{
-			on => Input.acceleration = on ? Vector3.right : Vector3.zero,
-			on => { Race.Pads.steerPressed(on); Race.Pads.steerDragged(new UnityEngine.EventSystems.PointerEventData { delta = new Vector2(on ? Screen.width : 0f, 0f) }); },
-			on => Race.Pads.steerRightPressed(on),
-			on => Input.axes["Horizontal"] = on ? 1f : 0f
-		};
+		// The host's right: tilt, the wheel dragged, the right button, the joystick's axis.
 		foreach (ControlMode mode in Enum.GetValues(typeof(ControlMode)))
 		{
 			data.controlMode = mode;
 			float x = Race.Car.transform.position.x;
-			right[(int)mode](true);
+			Program.Press("right", true);
 			Host.Run(0.2f);
 			Assert.True(InputController.steeringAngle > 0.5f && Race.Car.transform.position.x > x + 0.1f, mode.ToString());
-			right[(int)mode](false);
+			Program.Press("right", false);
 			Host.Run(1f);
 		}
 		// The joystick's vertical axis is gas and brake; in auto mode gas is always on.
-		Input.axes["Vertical"] = 1f;
+		Program.Press("gas", true);
 		Host.Run(2f);
 		Assert.True(InputController.isGasPressed && Race.Car.currentSpeed > 50f);
-		Input.axes["Vertical"] = -1f;
+		Program.Press("brake", true);
 		Host.Run(1f);
 		Assert.Equal((false, true, 25f), (InputController.isGasPressed, InputController.isBrakePressed, Race.Car.currentSpeed));
-		Input.axes["Vertical"] = 0f;
+		Program.Press("brake", false);
 		data.controlMode = ControlMode.BUTTONS;
 		data.accelerationMode = AccelerationMode.AUTO;
 		Host.Run(2f);
