@@ -33,6 +33,8 @@ public static class GameScene
 		GameOverController over = Host.Add<GameOverController>(canvas);
 		over.enabled = false;
 		over.container = Hidden("container", over.gameObject);
+		over.newHighScore = Host.Node("newHighScore", over.container).AddComponent<Text>();
+		over.newHighScore.gameObject.AddComponent<I2.Loc.Localize>().Term = "newhighscore";
 		Host.Button("Restart", over.container, input.restartClicked);
 		Host.Button("Home", over.container, input.homeClicked);
 		ExtraLife(canvas);

@@ -48,14 +48,16 @@ public static class Host
 
 	// What a tap reaches now: the active, interactable buttons and the other pointer-click handlers (select
 	// boxes and their options, checkboxes), each under its label (its first text) or else its name; a
-	// name that repeats is told apart by its place: "Back", "Back 2", ...
+	// name that repeats is told apart by its place: "Back", "Back 2", ... While the popup is open, it covers
+	// the screen: only its own buttons are reached.
 	public static List<KeyValuePair<string, MonoBehaviour>> Tappable()
 	{
 		List<KeyValuePair<string, MonoBehaviour>> found = new List<KeyValuePair<string, MonoBehaviour>>();
 		Dictionary<string, int> seen = new Dictionary<string, int>();
+		bool covered = PopupController.instance && PopupController.isOpen;
 		foreach (MonoBehaviour m in Object.FindObjectsOfType<MonoBehaviour>())
 		{
-			if (m.enabled && (m is Button button ? button.interactable : m is IPointerClickHandler))
+			if (m.enabled && (!covered || m.GetComponentInParent<PopupController>()) && (m is Button button ? button.interactable : m is IPointerClickHandler))
 			{
 				Text[] texts = m.GetComponentsInChildren<Text>();
 				string name = texts.Length > 0 && !string.IsNullOrEmpty(texts[0].text) ? texts[0].text : m.name;

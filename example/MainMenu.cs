@@ -33,7 +33,7 @@ public static class MainMenu
 		Rooms(canvas);
 		Matching(canvas);
 		Popups(canvas);
-		MiniGame(canvas);
+		MiniGame(canvas, camera);
 		GameScene.Plate();
 		Host.Add<MultiPlayerRenderCamera>();
 		if (File.Exists(Path.Combine(Host.dataFolder, "opponents.json")))
@@ -324,12 +324,14 @@ public static class MainMenu
 		loading.container = Panel("LoadingUI", loading.gameObject);
 	}
 
-	// The mini game board: a strip of pieces (data/minigame.json) sliding past a trigger at x 0.
-	static void MiniGame(GameObject canvas)
+	// The mini game board: a strip of pieces (data/minigame.json) sliding past a trigger at x 0, on a
+	// canvas in front of the menu camera at the swipe's distance, scaled so that its units are pixels.
+	static void MiniGame(GameObject canvas, Camera camera)
 	{
 		MiniGameData data = Host.Data<MiniGameData>("minigame.json");
 		MiniGameController m = Host.Add<MiniGameController>(canvas);
 		GameObject ui = Panel("MiniGameUI", m.gameObject);
+		ui.transform.localScale = Vector3.one * (2f * 1.247f * Mathf.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad) / Screen.height);
 		m.container = ui.transform;
 		m.pieces = (RectTransform)Host.Node("Pieces", ui).transform;
 		m.pieces.gameObject.AddComponent<Rigidbody2D>();

@@ -36,6 +36,7 @@ public class GameOverTests : GameTest
 		Host.Run(2f, 1f / 12f);
 		Assert.Equal("+" + coins, GameOverController.instance.totalCoinsLabel.text);
 		Assert.Equal((coins, (int)score, km, true), (data.coins, data.highscoreForTimeAttack, data.highscoreForMaxDistance, GameOverController.instance.newHighScore.enabled));
+		Assert.Contains("newHighScore: " + I2.Loc.ScriptLocalization.newhighscore, Command("show"));
 		// Signed in, the scores and the coins go to the leaderboards and events; achievements unlock.
 		Assert.Equal(((long)score, (long)(km * 100f), coins), (PGS.scores["YOUR_PGS_LEADERBOARD_ID_TIME_ATTACK"], PGS.scores["YOUR_PGS_LEADERBOARD_ID_DISTANCE_OVERALL"], PGS.events["YOUR_PGS_EVENT_ID_COINS_COLLECTED"]));
 		Assert.Contains("YOUR_PGS_ACHIEVEMENT_ID_GAS_20_SECONDS", PGS.achievements);
@@ -56,6 +57,7 @@ public class GameOverTests : GameTest
 		Host.Run(1f);
 		// A lower run keeps the records; signed out, nothing goes to the leaderboards.
 		Assert.Equal((1000000, 100f, false, 0), (data.highscoreForTimeAttack, data.highscoreForMaxDistance, GameOverController.instance.newHighScore.enabled, PGS.scores.Count));
+		Assert.DoesNotContain("newHighScore", Command("show"));
 		// Every game over shows one; the paced one comes too unless one was shown in the last 120 s.
 		Assert.Equal(shown + 2, Adunion4Unity.interstitials.Count);
 		Tap.Button("Restart");

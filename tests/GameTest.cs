@@ -27,6 +27,23 @@ public abstract class GameTest
 		UnityEngine.Random.seed = 1;
 	}
 
+	// One line of the player's input through the host's own command handling, and what it printed.
+	protected static string Command(string line)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			Program.Command(line);
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return printed.ToString();
+	}
+
 	static void ResetStatics()
 	{
 		if (initial == null)

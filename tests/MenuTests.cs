@@ -14,6 +14,14 @@ public static class Tap
 		Host.Run(0.2f);
 	}
 
+	// A new user's greetings after the sync: the daily bonus, then the mail invite, both closed.
+	public static void Greetings()
+	{
+		Button("BonusClose");
+		Assert.Equal(ScriptLocalization.earncoins, PopupController.instance.titleLabel.text);
+		Popup(ScriptLocalization.no);
+	}
+
 	public static void Popup(string label)
 	{
 		PopupButton button = PopupController.instance.activeButtons.Find(b => b.buttonLabel.text == label);
@@ -38,7 +46,7 @@ public class MenuTests : GameTest
 		MiniGameController.isOpen = ShareController.isOpen = false;
 		Program.Start();
 		Host.Run(3f);
-		Tap.Button("BonusClose");
+		Tap.Greetings();
 	}
 
 	[Fact]
@@ -62,9 +70,6 @@ public class MenuTests : GameTest
 		Assert.Equal((false, MenuState.CARSELECT), (PopupController.isOpen, MenuController.menuState));
 		Tap.Key(KeyCode.Escape);
 		Assert.Equal((MenuState.PLAYNOWSCREEN, "golf_r4"), (MenuController.menuState, GarageController.instance.currentCar.model));
-		// Back on the start screen the next startup popup comes: the mail invite.
-		Assert.Equal(ScriptLocalization.earncoins, PopupController.instance.titleLabel.text);
-		Tap.Key(KeyCode.Escape);
 		Tap.Key(KeyCode.Escape);
 		Assert.True(ExitController.isOpen);
 		Tap.Key(KeyCode.Escape);
@@ -155,7 +160,7 @@ public class MenuTests : GameTest
 		};
 		Application.streamedLevels.Add("winter");
 		Host.Run(3f);
-		Tap.Button("BonusClose");
+		Tap.Greetings();
 		Tap.Button("Play");
 		Tap.Button("Next");
 		LevelData winter = LevelMenuController.instance.levelFromID("winter");

@@ -13,7 +13,7 @@ public class MultiplayerTests : GameTest
 	{
 		Program.Start();
 		Host.Run(3f);
-		Tap.Button("BonusClose");
+		Tap.Greetings();
 		Tap.Button("Multiplayer");
 		DataController.instance.coins = coins;
 		Tap.Button("Next");

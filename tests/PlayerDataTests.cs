@@ -53,7 +53,7 @@ public class PlayerDataTests : GameTest
 	{
 		Program.Start();
 		Host.Run(3f);
-		Tap.Button("BonusClose");
+		Tap.Greetings();
 		DataController data = DataController.instance;
 		(int user, string pass) = (data.user_id, data.pass);
 		data.coins = 1234;

@@ -70,7 +70,8 @@ public class RaceTests : GameTest
 	{
 		Program.Start();
 		Host.Run(3f);
-		foreach (string name in new[] { "BonusClose", "Play", "Next", "village", "OneWay" })
+		Tap.Greetings();
+		foreach (string name in new[] { "Play", "Next", "village", "OneWay" })
 		{
 			Tap.Button(name);
 		}
@@ -267,7 +268,7 @@ public class RaceTests : GameTest
 		Assert.Equal((GameStatus.INGAME, 1f, false), (GameController.gameStatus, Time.timeScale, PauseController.isOpen));
 		Assert.True(Race.Car.transform.position.z > z);
 		// Going to the background pauses too; settings and high scores open over the panel.
-		Engine.Call(GameController.instance, "OnApplicationPause", true);
+		Command("background");
 		Assert.Equal((GameStatus.PAUSED, true), (GameController.gameStatus, PauseController.isOpen));
 		Tap.Button("PauseSettings");
 		Assert.True(SettingsController.isOpen);

@@ -17,6 +17,7 @@ public class RewardsTests : GameTest
 	public void DailyBonusIsClaimedOnceADayAndASkippedDayRestartsTheStreak()
 	{
 		DataController data = Menu(0, 0);
+		Tap.Greetings();
 		data.lastClaimedDailyBonusDayNumber = 1;
 		data.nextBonusDate = UnbiasedTime.Instance.Now();
 		Host.Click("DailyBonus");
@@ -31,6 +32,22 @@ public class RewardsTests : GameTest
 		Host.Run(1.5f);
 		Assert.True(Host.Click("Claim"));
 		Assert.Equal((2000, 2, 1), (data.coins, data.tickets, data.lastClaimedDailyBonusDayNumber));
+	}
+
+	[Fact]
+	public void SwipingTheStripLeftSpinsAndRightwardDoesNot()
+	{
+		DataController data = Menu(0, 2);
+		Tap.Greetings();
+		Command("click BonusGame");
+		Command("drag 300 0");
+		Assert.Equal((2, 0f), (data.tickets, MiniGameController.instance.hasStartedSpinning));
+		Command("drag -300 0");
+		Assert.Equal(1, data.tickets);
+		Command("wait 16");
+		MiniGamePiece won = MiniGameController.activePiece;
+		Assert.Same(MiniGameController.instance.winningPiece, won);
+		Assert.Equal(won.data.type == MiniGamePieceType.COIN ? won.data.amount : 0, data.coins);
 	}
 
 	[Fact]

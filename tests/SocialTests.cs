@@ -85,6 +85,7 @@ public class SocialTests : GameTest, IDisposable
 		List<DataController.StoredBatchEmail> batches = JsonConvert.DeserializeObject<List<DataController.StoredBatchEmail>>(ObscuredPrefs.GetString("batchemails"));
 		batches.ForEach(b => b.date = b.date.AddDays(-1));
 		ObscuredPrefs.SetString("batchemails", JsonConvert.SerializeObject(batches));
+		Popup(ScriptLocalization.ok);
 		Tap("Email");
 		Assert.Equal(6, Sharing.sent.Count(s => s.StartsWith("Email: ")));
 	}
@@ -136,6 +137,8 @@ public class SocialTests : GameTest, IDisposable
 	public void ExitDialogAndBillboardFollowTheSyncedApps()
 	{
 		Start();
+		// The daily bonus, then the mail invite, then the exit dialog.
+		Escape();
 		Escape();
 		Escape();
 		ExitController exit = ExitController.instance;

@@ -77,6 +77,7 @@ public class StoreTests : GameTest
 		Host.Click("PromoBuy");
 		Host.Run(0.5f);
 		Assert.Equal((0, 0, true, true), (data.coins, data.tickets, PromotionController.isOpen, PopupController.isOpen));
+		Tap.Popup(I2.Loc.ScriptLocalization.ok);
 		IAPManager.testAnswersPaid = true;
 		Host.Click("PromoBuy");
 		Host.Run(0.5f);

@@ -19,6 +19,12 @@ namespace UnityEngine
 			Set((int)key, pressed);
 		}
 
+		// Host: mouse button 0, 1 or 2, reported as a key is.
+		public static void SetMouseButton(int button, bool pressed)
+		{
+			Set(323 + button, pressed);
+		}
+
 		static void Set(int code, bool pressed)
 		{
 			if (pressed ? held.Add(code) : held.Remove(code))
