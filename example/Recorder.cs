@@ -24,6 +24,7 @@ public static class Recorder
 		foreach (string model in models)
 		{
 			Tap("BonusClose");
+			Tap(I2.Loc.ScriptLocalization.no);
 			Tap("Multiplayer");
 			while (GarageController.instance.currentCar.model != model)
 			{
