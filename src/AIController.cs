@@ -386,8 +386,10 @@ public class AIController : MonoBehaviour
 						}
 						// Releases the player's collision state, since this car stops being
 						// checked.
-						if(lastCollision != CollisionType.NONE)
+						if(lastCollision != CollisionType.NONE) {
+							lastCollision = CollisionType.NONE;
 							carController.AIColliderExit();
+						}
 					}
 					return;
 				} else if(_canBlink) {

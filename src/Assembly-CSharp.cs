@@ -515,7 +515,7 @@ public class CameraController : MonoBehaviour
 			float innerEndTime = Time.time + 0.04f;
 			while (Time.time < innerEndTime)
 			{
-				this.shakePosition = Vector3.Lerp(startPos, endPos, (innerEndTime - Time.time) / 0.04f);
+				this.shakePosition = Vector3.Lerp(startPos, endPos, 1f - (innerEndTime - Time.time) / 0.04f);
 				yield return new WaitForEndOfFrame();
 			}
 		}

@@ -172,9 +172,9 @@ public class CarController : MonoBehaviour {
 						aiController.isCrashed = true;
 						aiController.switchStops (true);
 						float delta = carTransform.position.x - aiController.transform.position.x;
-						if (delta > 5f) {
+						if (delta > 1f) {
 							aiController.yRotation = 1f;
-						} else if (delta >= -5f) {
+						} else if (delta >= -1f) {
 							aiController.yRotation = 0f;
 						} else {
 							aiController.yRotation = -1f;

@@ -746,6 +746,7 @@ public class GameController : MonoBehaviour
 			rematchEnumerator = MultiplayerConnection.Instance.RematchOpponent(delegate(bool isSuccess, GameData GameData)
 			{
 				waitingOpponentGO.SetActive(false);
+				rematchEnumerator = null;
 				if (isSuccess)
 				{
 					// The bet is taken only after the rematch succeeds.

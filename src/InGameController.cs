@@ -59,7 +59,7 @@ public class InGameController : MonoBehaviour
 	// Near pass
 	public RectTransform nearPassContainer;
 	public Text[] nearPassTexts;
-	public Color nearPassColor = new Color(117f, 206f, 130f, 255f);
+	public Color nearPassColor = new Color(117f / 255f, 206f / 255f, 130f / 255f, 1f);
 	public Vector2[] nearPassPositions;
 	private static int currentNearPassIndex = 0;
 
@@ -397,7 +397,7 @@ public class InGameController : MonoBehaviour
 			yield return false;
 		}
       
-
+		begin = Time.realtimeSinceStartup;
 		while (Time.realtimeSinceStartup < begin + duration1) {
 			yield return false;
 		}

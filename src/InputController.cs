@@ -54,9 +54,9 @@ public class InputController : MonoBehaviour
     public GameObject exitButtonGO;
     public GameObject exitButtonConfirmationGO;
 
-    public Color slowMotionFullColor = new Color(72, 157, 36);
-    public Color slowMotionHalfColor = new Color(72, 157, 36);
-    public Color slowMotionEmptyColor = new Color(72, 157, 36);
+    public Color slowMotionFullColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
+    public Color slowMotionHalfColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
+    public Color slowMotionEmptyColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
 
     private static InputController _instance;
     private float sensitivity = 0.5F;
@@ -577,6 +577,11 @@ public class InputController : MonoBehaviour
             currentMapping.slowMotionFGImage.color = Color.Lerp(slowMotionHalfColor, slowMotionFullColor, GameController.slowmotionTimeLeft * 2 / GameController.slowmotionTotalTime - 1);
         }
 
+        // The nitro foreground is optional, so a mapping without it has no nitro gauge.
+        if (currentMapping.nitroFGImage == null)
+        {
+            return;
+        }
         // Same gauge for nitro against a fixed 8-second total, reusing the slow-motion colours: 2
         // s left gives a fill of 0.19 and a colour midway between empty and half.
         currentMapping.nitroFGImage.fillAmount = 0.778f * GameController.nitroTimeLeft / 8;

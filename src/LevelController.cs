@@ -58,7 +58,7 @@ public class LevelController : MonoBehaviour {
             {
                 nextTile = getUsableTileWithType(lastTile.tileType);
             }
-            totalRepeatCount = Random.Range(nextTile.minRepeat, nextTile.maxRepeat);
+            totalRepeatCount = Random.Range(nextTile.minRepeat, nextTile.maxRepeat + 1);
             currentRepeatCount = 0;
             return nextTile;
         }

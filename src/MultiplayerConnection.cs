@@ -94,6 +94,7 @@ public class MultiplayerConnection : MonoBehaviour
 
 			if (www.error != null)
 			{
+				IsRematchRequested = false;
 				if (rematchResult != null)
 					rematchResult(false, null);
 			}

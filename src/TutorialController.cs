@@ -204,9 +204,8 @@ public class TutorialController : MonoBehaviour
 				this.brakeBGGO.SetActive(false);
 				this.gasLabel.color = Color.white;
 				this.brakeLabel.color = new Color32(255, 255, 255, 128);
+				this.buttonGO.SetActive(true);
 			}
-
-			this.buttonGO.SetActive(true);
 		}
   }
 	

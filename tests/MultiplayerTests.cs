@@ -150,6 +150,15 @@ public class MultiplayerTests : GameTest
 		Host.Run(2f);
 		Assert.Equal((9000, GameStatus.INGAME), (DataController.instance.coins, GameController.gameStatus));
 		Assert.True(GameController.carController.getPosition().z > 50f, "the rematch is raced anew");
+		// Lost again, within the synced reach of the opponent's finish: the opponent offers a rematch.
+		ApplicationController.instance.syncedData.rematchMaxDiff = 1000f;
+		ApplicationController.instance.syncedData.rematchPercent = 100f;
+		while (GameController.gameStatus == GameStatus.INGAME)
+		{
+			Host.Run(0.5f);
+		}
+		Host.Run(4f);
+		Assert.Equal(ScriptLocalization.rematch, PopupController.instance.titleLabel.text);
 	}
 
 	[Fact]
