@@ -41,6 +41,11 @@ public class GPUCacher : MonoBehaviour
         {
             GameObject go = _gameObjectQueue[0];
             _gameObjectQueue.RemoveAt(0);
+            // An object destroyed while it waited in the queue is skipped.
+            if (go == null)
+            {
+                continue;
+            }
             // Camera sits 50 units up and 50 along z from the object, shifted 0 to 100 along x.
             _camera.transform.position = go.transform.position + new Vector3(Random.Range(0f, 100f), 50, 50);
             _camera.transform.LookAt(go.transform);

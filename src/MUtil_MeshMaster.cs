@@ -320,6 +320,9 @@ public class MUtil_MeshMaster : MonoBehaviour {
     /// </summary>
     private void refreshStats() {
         Mesh m = getMesh();
+        if (null == m) {
+            return;
+        }
         int vertices = m.vertexCount;
         int smCount = m.subMeshCount;
         // The triangles array covers all submeshes, so this count is the total across them.

@@ -81,8 +81,8 @@ public class MUtil_Selection
 			verts = m.vertices;
 		Matrix4x4 l2w = pmp.transform.localToWorldMatrix;
 		Matrix4x4 w2l = pmp.transform.worldToLocalMatrix;
-		// Applied to a point, this runs w2l first, then delta, then l2w.
-		Matrix4x4 comb = l2w * delta * w2l;
+		// Applied to a local point, this runs l2w first, then delta, then w2l.
+		Matrix4x4 comb = w2l * delta * l2w;
 
 		// Loop thru selection list and apply transformation: either verts or faces
 		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
@@ -681,10 +681,11 @@ public class MUtil_Selection
 			}
 		}
 		// This is the 16-bit index buffer limit. The mesh m has not been modified when this
-		// returns.
+		// returns, and the triangle cache rewritten above is read again from it.
 		if ((additionalVerts.Count + verts.Length) > 65535)
 		{
 			Debug.LogError("Splitting edges will result in a mesh larger than 65k. Could not split edges");
+			getTriangles();
 			return;
 		}
 		// Append arrays

@@ -27,6 +27,6 @@ public class MUtil_Tri
 
 	public override int GetHashCode()
 	{
-		return submesh.GetHashCode() ^ subTriIdx.GetHashCode() ^ idx.GetHashCode();
+		return submesh.GetHashCode() ^ idx.GetHashCode();
 	}
 }

@@ -58,6 +58,7 @@ public class MUtil_UVImage
 		t.Apply ();
 		// save image as PNG
 		byte[] imgdat = t.EncodeToPNG ();
+		Object.DestroyImmediate (t);
 		string pth = path;
 		// Only the path and the PNG bytes are passed on; writing the file is left to the caller.
 		fileSaveFunction (pth, imgdat);

@@ -106,7 +106,7 @@ public class MultiPlayerRenderCamera : MonoBehaviour
 
         RenderTexture.ReleaseTemporary(renderTextureTop);
 
-        Destroy(carGO);
+        DestroyImmediate(carGO);
 
         return renderCamTextures;
     }
@@ -157,7 +157,7 @@ public class MultiPlayerRenderCamera : MonoBehaviour
 
         RenderTexture.ReleaseTemporary(renderTexture);
 
-        Destroy(carGO);
+        DestroyImmediate(carGO);
 
         return texture;
     }

@@ -17,7 +17,7 @@ public class PlateCollider : MonoBehaviour {
 	/// Only a press released within 0.3 s of its start counts as a click; longer holds are ignored.
 	/// </summary>
 	void OnMouseUp() {
-		if(Time.time-clickStartedTime < 0.3f) {
+		if(Time.time-clickStartedTime < 0.3f && plateClicked!=null) {
 			plateClicked();
 		}
 	}

@@ -77,6 +77,7 @@ public class Studio : MonoBehaviour {
 		Destroy(renderTexture);
 		
 		byte[] bytes = texture2D.EncodeToPNG();
+		Destroy(texture2D);
 		// A relative path, so the file lands in the process working directory.
 		System.IO.File.WriteAllBytes(cars[current] + ".png", bytes);
 	}

@@ -44,10 +44,12 @@ public class TireStudio : MonoBehaviour {
 		
 		RenderTexture.active = null;
 		Camera.main.targetTexture = null;
+		Destroy(renderTexture);
 		
 		// ReadPixels filled the CPU copy, and EncodeToPNG reads that copy, so no Apply is needed
 		// here.
 		byte[] bytes = texture2D.EncodeToPNG();
+		Destroy(texture2D);
 		System.IO.File.WriteAllBytes("Assets/Resources/Tires/" + cars[current] + "/icon.png", bytes);
 	}
 	

@@ -30,6 +30,12 @@ public class MeshToolTests : GameTest
 		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 2), Quaternion.identity, Vector3.one));
 		Vector3[] moved = master.getMesh().vertices;
 		Assert.Equal(new[] { 0f, 2f, 2f, 0f }, new[] { moved[0].z, moved[1].z, moved[2].z, moved[3].z });
+		// Turned a quarter about z, the quad's local down points right: a move right takes vertices 0 and 1 down.
+		master = Quad(MUtil_MeshEditMode.vertices);
+		master.transform.rotation = Quaternion.Euler(0, 0, 90);
+		master.getSelection().selectWithinBox2(Screen.width / 2 + 1, Screen.width, 0, Screen.height);
+		master.applyToSelection(Matrix4x4.TRS(new Vector3(2, 0, 0), Quaternion.identity, Vector3.one));
+		Assert.Equal(new[] { -3f, -3f, 1f, 1f }, System.Array.ConvertAll(master.getMesh().vertices, v => (float)System.Math.Round(v.y, 4)));
 	}
 
 	[Fact]

@@ -247,8 +247,9 @@ public class SocialTests : GameTest, IDisposable
 		Assert.True(car.ColorID < data.availableColors.Length && car.TireID < data.availableTires.Length);
 		Assert.Equal((600, 340, 20, 40, 600, 340), (set.orthoTexture.width, set.orthoTexture.height, set.topTexture.width, set.topTexture.height, side.width, side.height));
 		Assert.Equal(data.size.y * 0.505f, camera.camTop.orthographicSize);
-		Engine.Step(1f / 30f);
+		// Each car is gone before the next render of the same frame.
 		Assert.Equal(0, camera.carPosTransform.childCount);
+		Engine.Step(1f / 30f);
 		GPUCacher cacher;
 		using (Engine.Build())
 		{

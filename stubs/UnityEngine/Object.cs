@@ -90,6 +90,11 @@ namespace UnityEngine
 			Engine.Destroy(obj, t);
 		}
 
+		public static void DestroyImmediate(Object obj)
+		{
+			Engine.DestroyNow(obj);
+		}
+
 		public static void DestroyObject(Object obj)
 		{
 			Engine.Destroy(obj, 0f);
