@@ -429,11 +429,11 @@ public class DataController :MonoBehaviour
 
 
     /// <summary>
-    /// Ordinal substring search over the ":"-joined list built by setOfferAppCompleted.
+    /// Ordinal search for a whole entry of the ":"-joined list built by setOfferAppCompleted.
     /// </summary>
     public bool isOfferAppCompleted (string package)
     {
-        return offerAppCompleted.IndexOf (package, StringComparison.Ordinal) != -1;
+        return Array.IndexOf (offerAppCompleted.Split (':'), package) != -1;
     }
 
 

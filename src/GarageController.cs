@@ -137,6 +137,7 @@ public class GarageController : MonoBehaviour {
 		highlightBraking.gameObject.SetActive(false);
 		highlightHandling.gameObject.SetActive(false);
 		highlightMaxSpeed.gameObject.SetActive(false);
+		highlightNitro.gameObject.SetActive(false);
 
 		sectionWidget.gameObject.SetActive(true);
 

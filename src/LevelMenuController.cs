@@ -87,6 +87,11 @@ public class LevelMenuController : MonoBehaviour {
         {
             if (level.isUnlocked)
             {
+                // A click while the level's download runs waits for that download.
+                if (level.downloader != null && !level.downloader.isDone)
+                {
+                    yield break;
+                }
                 if (level.streamed && level.downloader == null && !Application.CanStreamedLevelBeLoaded(level.id))
                 {
                     level.downloader = WWW.LoadFromCacheOrDownload(levelDownloadUrl(level.id), 1);

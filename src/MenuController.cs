@@ -571,9 +571,11 @@ public class MenuController : MonoBehaviour
         if (mailOffer != null && DataController.instance.offerMailAvailable && DataController.instance.batchEmailLastDisplay < Utilities.currentTimestamp - ApplicationController.instance.syncedData.emailBatchInterval
             && DataController.instance.user_id != 0 && DataController.instance.pass != string.Empty)
         {
+            // Stamped when queued, so a later call finds it within the interval and queues no
+            // second popup.
+            DataController.instance.batchEmailLastDisplay = Utilities.currentTimestamp;
             startupActions.Add(() =>
             {
-                DataController.instance.batchEmailLastDisplay = Utilities.currentTimestamp;
                 // N0 groups digits, e.g. 1500 coins becomes "1,500" in an English culture.
                 PopupController.display(ScriptLocalization.earncoins, string.Format(ScriptLocalization.earncoinswithinvite, mailOffer.offerData.coins.ToString("N0")));
                 PopupController.addButton(ScriptLocalization.no, MenuController.executeNextStartupAction, PopupButtonColor.GRAY);

@@ -85,8 +85,8 @@ public class SelectBox : MonoBehaviour, IPointerClickHandler {
 				obj.GetComponent<SelectBoxOption> ().parentSelectBox = this;
 				obj.GetComponent<SelectBoxOption> ().value = option;
 				
-				// The clone whose option equals the stored value becomes currentOption, and the
-				// label's term below is built from it.
+				// The clone whose option equals the stored value becomes currentOption; the
+				// label's term below is built from the stored value itself.
 				if (option == value) {
 					currentOption = obj.GetComponent<SelectBoxOption> ();
 				}
@@ -97,7 +97,7 @@ public class SelectBox : MonoBehaviour, IPointerClickHandler {
 			
 			if(!localizationPrefix.Equals(string.Empty)) {
 				label.gameObject.AddComponent<Localize>();
-				label.gameObject.GetComponent<Localize>().SetTerm(localizationPrefix+"_"+currentOption.value);
+				label.gameObject.GetComponent<Localize>().SetTerm(localizationPrefix+"_"+value);
 			}
 
 			list.SetActive (false);

@@ -100,6 +100,7 @@ public class ShareController : MonoBehaviour
 		screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		screenTexture.Apply();
 		byte[]		dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 
 		// To Save:
 		string destination = System.IO.Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");

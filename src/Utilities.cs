@@ -186,7 +186,7 @@ public class Utilities {
 			case (SystemLanguage.Basque):			//2
 				return "EU";
 			case (SystemLanguage.Belarusian):		//3
-				return "BY";
+				return "BE";
 			case (SystemLanguage.Bulgarian):		//4
 				return "BG";
 			case (SystemLanguage.Catalan):			//5

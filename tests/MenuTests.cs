@@ -53,6 +53,16 @@ public class MenuTests : GameTest
 	public void MenusLeadToTheRaceAndBackByButtonsAndEscape()
 	{
 		Launch();
+		// A day on, offers change twice while the invite waits for the start screen: it comes once.
+		DataController.instance.batchEmailLastDisplay = 0;
+		Tap.Button("+500");
+		Tap.Button("+500 2");
+		Tap.Button("Play");
+		Host.Run(1f);
+		Tap.Button("Back");
+		Tap.Popup(ScriptLocalization.no);
+		Assert.False(PopupController.isOpen, "invited once");
+		Host.Run(1f);
 		Tap.Button("Play");
 		Tap.Button("Next");
 		Assert.Equal((MenuState.LEVELSELECT, false), (MenuController.menuState, LevelMenuController.instance.nextButton.interactable));
@@ -165,9 +175,15 @@ public class MenuTests : GameTest
 		Tap.Button("Next");
 		LevelData winter = LevelMenuController.instance.levelFromID("winter");
 		Assert.True(winter.downloadIcon.activeSelf);
+		// A server that never answers: a second tap while the download runs picks nothing; the lost connection fails it.
 		string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		Tap.Button("winter");
+		System.Net.Sockets.TcpListener silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		silent.Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://localhost:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
+		Host.Click("winter");
+		Host.Click("winter");
+		silent.Stop();
+		Host.Run(0.2f);
 		Assert.Equal((true, MenuState.LEVELSELECT), (PopupController.isOpen, MenuController.menuState));
 		Tap.Popup(ScriptLocalization.ok);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
