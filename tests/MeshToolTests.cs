@@ -47,6 +47,16 @@ public class MeshToolTests : GameTest
 		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 1), Quaternion.identity, Vector3.one));
 		Vector3[] moved = master.getMesh().vertices;
 		Assert.Equal(new[] { 1f, 1f, 1f, 0f }, new[] { moved[0].z, moved[1].z, moved[2].z, moved[3].z });
+		// A split past the 16-bit index limit is refused, and the face still moves.
+		master = Quad(MUtil_MeshEditMode.faces);
+		Vector3[] many = new Vector3[65534];
+		master.getMesh().vertices.CopyTo(many, 0);
+		master.getMesh().vertices = many;
+		master.getMesh().RecalculateNormals();
+		master.getSelection().selectWithinBox2(Screen.width / 2, Screen.width, 0, Screen.height / 2);
+		master.splitEdges();
+		master.applyToSelection(Matrix4x4.TRS(new Vector3(0, 0, 1), Quaternion.identity, Vector3.one));
+		Assert.Equal(new[] { 65534, 1f }, new[] { master.getMesh().vertexCount, master.getMesh().vertices[2].z });
 	}
 
 	[Fact]
