@@ -59,7 +59,7 @@ public class InGameController : MonoBehaviour
 	// Near pass
 	public RectTransform nearPassContainer;
 	public Text[] nearPassTexts;
-	public Color nearPassColor = new Color(117f / 255f, 206f / 255f, 130f / 255f, 1f);
+	public Color nearPassColor = new Color32(117, 206, 130, 255);
 	public Vector2[] nearPassPositions;
 	private static int currentNearPassIndex = 0;
 

@@ -54,9 +54,9 @@ public class InputController : MonoBehaviour
     public GameObject exitButtonGO;
     public GameObject exitButtonConfirmationGO;
 
-    public Color slowMotionFullColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
-    public Color slowMotionHalfColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
-    public Color slowMotionEmptyColor = new Color(72 / 255f, 157 / 255f, 36 / 255f);
+    public Color slowMotionFullColor = new Color32(72, 157, 36, 255);
+    public Color slowMotionHalfColor = new Color32(72, 157, 36, 255);
+    public Color slowMotionEmptyColor = new Color32(72, 157, 36, 255);
 
     private static InputController _instance;
     private float sensitivity = 0.5F;
