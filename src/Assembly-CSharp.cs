@@ -306,7 +306,7 @@ public class CameraController : MonoBehaviour
 		}
 		CameraSettings[] cameraSettingsArray = this.cameraSettings;
 		// The last entry whose mode matches wins. With no match, the previous settings stay.
-		for (int i = 0; i < (int)cameraSettingsArray.Length; i++)
+		for (int i = 0; i < cameraSettingsArray.Length; i++)
 		{
 			CameraSettings cameraSetting = cameraSettingsArray[i];
 			if (cameraSetting.mode == cameraMode)
@@ -323,7 +323,7 @@ public class CameraController : MonoBehaviour
 			this.backCameraOffset = this.carController.carData.backCameraOffset;
 		}
 		// Fog needs both a fog mode and a quality level above 0.
-		RenderSettings.fog = (!this.currentCameraSettings.fog ? false : DataController.instance.qualityLevel > 0);
+		RenderSettings.fog = this.currentCameraSettings.fog && DataController.instance.qualityLevel > 0;
 		if (this.currentCameraSettings.fog)
 		{
 			this.skyboxGO.SetActive(true);
@@ -338,7 +338,7 @@ public class CameraController : MonoBehaviour
 		else
 		{
 			this.animationStart = Time.time;
-			this.animationEnd = this.animationStart + 0.5f;
+			this.animationEnd = this.animationStart + CameraController.animationDuration;
 		}
 		this.carController.zRotationCameraMultiplier = this.currentCameraSettings.carRotationMultiplier;
 	}
@@ -444,9 +444,9 @@ public class CameraController : MonoBehaviour
 		{
 			// The fraction grows from 0 to 1 over 0.5 s. Because it lerps from the current value
 			// each frame, the transition finishes early.
-			this.containerTransform.position = Vector3.Lerp(this.containerTransform.position, this.targetPosition, (Time.time - this.animationStart) / 0.5f);
-			this.containerTransform.eulerAngles = Vector3.Lerp(this.containerTransform.eulerAngles, this.targetRotation, (Time.time - this.animationStart) / 0.5f);
-			this.cam.fieldOfView = Mathf.Lerp(this.cam.fieldOfView, this.currentCameraSettings.fov, (Time.time - this.animationStart) / 0.5f);
+			this.containerTransform.position = Vector3.Lerp(this.containerTransform.position, this.targetPosition, (Time.time - this.animationStart) / CameraController.animationDuration);
+			this.containerTransform.eulerAngles = Vector3.Lerp(this.containerTransform.eulerAngles, this.targetRotation, (Time.time - this.animationStart) / CameraController.animationDuration);
+			this.cam.fieldOfView = Mathf.Lerp(this.cam.fieldOfView, this.currentCameraSettings.fov, (Time.time - this.animationStart) / CameraController.animationDuration);
 		}
 		// An idle animationEnd is zero, so this runs every frame. The skybox enabled for fog is
 		// hidden once the transition ends in a non-fog mode.
@@ -496,9 +496,9 @@ public class CameraController : MonoBehaviour
 	{
 		// Speed is scaled by 160 and clamped twice. At 80 that gives intensity 0.5 and duration
 		// 0.4; at 32, intensity 0.2 and duration 0.2; at 200, intensity 1 and duration 0.4.
-		float single = Mathf.Clamp(carSpeed / 160f, 0.1f, 1f);
-		float single1 = Mathf.Clamp(carSpeed / 160f, 0.2f, 0.4f);
-		base.StartCoroutine(this.shakeCameraAnim(single, single1));
+		float intensity = Mathf.Clamp(carSpeed / 160f, 0.1f, 1f);
+		float duration = Mathf.Clamp(carSpeed / 160f, 0.2f, 0.4f);
+		base.StartCoroutine(this.shakeCameraAnim(intensity, duration));
 	}
 
 	/// <summary>
@@ -535,9 +535,9 @@ public class CameraController : MonoBehaviour
 		// camera so it follows it.
 		if (ApplicationController.selectedLevel == "winter" && QualitySettings.currentLevel > QualityLevel.Fastest)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.snowPrefab);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = Vector3.zero;
+			GameObject snow = (GameObject)UnityEngine.Object.Instantiate(this.snowPrefab);
+			snow.transform.parent = base.transform;
+			snow.transform.localPosition = Vector3.zero;
 		}
 	}
 }

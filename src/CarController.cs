@@ -405,19 +405,19 @@ public class CarController : MonoBehaviour {
 			prefabName = "Cars/" + model +"_low";
 		}
 		// At quality level 0 a "_low" prefab is loaded and the plate renderer object is destroyed.
-		var temp = ((GameObject)GameObject.Instantiate (Resources.Load (prefabName) as GameObject)).GetComponent<CarController> ();
+		var car = ((GameObject)GameObject.Instantiate (Resources.Load (prefabName) as GameObject)).GetComponent<CarController> ();
 		if (DataController.instance.qualityLevel == 0) {
 			Destroy (PlateRenderer.instance.gameObject);
 		}
 
-		temp.carType = CarType.OPPONENT;
-		temp.setColor(temp.carData.availableColors [colorID]);
-		temp.setDecal(temp.carData.availableDecals[decalID]);
-		temp.setTires (temp.carData.availableTires [tireID]);
-		temp.setPlate (plate);
-		temp.SetOpponentShaders ();
-		temp.prepareForGame ();
-		return temp;
+		car.carType = CarType.OPPONENT;
+		car.setColor(car.carData.availableColors [colorID]);
+		car.setDecal(car.carData.availableDecals[decalID]);
+		car.setTires (car.carData.availableTires [tireID]);
+		car.setPlate (plate);
+		car.SetOpponentShaders ();
+		car.prepareForGame ();
+		return car;
 	}
 
 	public static CarController InstantiatePlayer(string model){
@@ -427,22 +427,22 @@ public class CarController : MonoBehaviour {
 		} else {
 			prefabName = "Cars/" + model +"_low";
 		}
-		var temp = ((GameObject)GameObject.Instantiate (Resources.Load (prefabName) as GameObject)).GetComponent<CarController> ();
+		var car = ((GameObject)GameObject.Instantiate (Resources.Load (prefabName) as GameObject)).GetComponent<CarController> ();
 		if (DataController.instance.qualityLevel == 0) {
 			Destroy (PlateRenderer.instance.gameObject);
 		}
 		// halfWidth and halfLength must be set before prepareForGame, which derives
 		// availableRoadWidth from them.
-		temp.halfWidth = (float)temp.carData.size.x / 2f;
-		temp.halfLength = (float)temp.carData.size.y / 2f;
+		car.halfWidth = car.carData.size.x / 2f;
+		car.halfLength = car.carData.size.y / 2f;
 
-		temp.carType = CarType.PLAYER;
-		temp.setColor (temp.carData.lastSelectedColor);
-		temp.setDecal (temp.carData.lastSelectedDecal);
-		temp.setTires (temp.carData.lastSelectedTire);
-		temp.setPlate (temp.plate);
-		temp.prepareForGame ();
-		return temp;
+		car.carType = CarType.PLAYER;
+		car.setColor (car.carData.lastSelectedColor);
+		car.setDecal (car.carData.lastSelectedDecal);
+		car.setTires (car.carData.lastSelectedTire);
+		car.setPlate (car.plate);
+		car.prepareForGame ();
+		return car;
 	}
 
 	/// <summary>
@@ -525,14 +525,14 @@ public class CarController : MonoBehaviour {
 		lightProbeAnchor.position = LevelController.instance.lightZoneTransform.position;
 		muzzleParticleSystems = new ParticleSystem[carData.exhaustPositions.Length];
 		for (int i = 0; i < carData.exhaustPositions.Length; i++) {
-			var muzzleParticle = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/muzzle") as GameObject)) as GameObject;
+			var muzzleParticle = (GameObject)GameObject.Instantiate (Resources.Load ("Effects/muzzle") as GameObject);
 			muzzleParticle.transform.parent = carTransform;
 			muzzleParticle.transform.localPosition = carData.exhaustPositions [i];
 			muzzleParticleSystems [i] = muzzleParticle.GetComponent<ParticleSystem> ();
 		}
 		exhaustControllers = new ExhaustController[carData.exhaustPositions.Length];
 		for (int i = 0; i < carData.exhaustPositions.Length; i++) {
-			var exhaustPrefab = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/exhaust") as GameObject)) as GameObject;
+			var exhaustPrefab = (GameObject)GameObject.Instantiate (Resources.Load ("Effects/exhaust") as GameObject);
 			exhaustPrefab.transform.parent = carTransform;
 			exhaustPrefab.transform.localPosition = carData.exhaustPositions [i];
 			exhaustControllers [i] = exhaustPrefab.GetComponent<ExhaustController> ();
@@ -547,22 +547,22 @@ public class CarController : MonoBehaviour {
 		foreach (Transform trans in tireContainers) {
 			if (trans.name.Contains ("back_left")) {
 				tireBackLeftTransform = trans;
-				var instance = (((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidSmoke") as GameObject)) as GameObject).transform;
+				var instance = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidSmoke") as GameObject)).transform;
 				instance.parent = carTransform;
 				// Smoke is parented to the car, just above the ground and 0.2 behind the tire.
 				instance.position = new Vector3 (trans.position.x, 0.02f, trans.position.z - 0.2f);
 				skidLeftSmoke = instance.GetComponent<ParticleSystem> ();
-				GameObject skidTrailObj = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidTrail") as GameObject)) as GameObject;
+				GameObject skidTrailObj = (GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidTrail") as GameObject);
 				skidLeftTrailTransform = skidTrailObj.transform;
 				skidLeftTrail = skidTrailObj.GetComponent<Trail> ();
 			}
 			if (trans.name.Contains ("back_right")) {
 				tireBackRightTransform = trans;
-				var instance = (((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidSmoke") as GameObject)) as GameObject).transform;
+				var instance = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidSmoke") as GameObject)).transform;
 				instance.parent = carTransform;
 				instance.position = new Vector3 (trans.position.x, 0.02f, trans.position.z - 0.2f);
 				skidRightSmoke = instance.GetComponent<ParticleSystem> ();
-				GameObject skidTrailObj = ((GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidTrail") as GameObject)) as GameObject;
+				GameObject skidTrailObj = (GameObject)GameObject.Instantiate (Resources.Load ("Effects/skidTrail") as GameObject);
 				skidRightTrailTransform = skidTrailObj.transform;
 				skidRightTrail = skidTrailObj.GetComponent<Trail> ();
 			}
@@ -687,7 +687,7 @@ public class CarController : MonoBehaviour {
 		} else {
 			tirePath = "Tires/" + tire.folder + "/model";
 		}
-		var tirePrefab = (GameObject)Resources.Load (tirePath) as GameObject; 
+		var tirePrefab = (GameObject)Resources.Load (tirePath); 
 		// Update loops over exactly four tires and tire containers, so tireContainers needs four
 		// entries.
 		tires = new Transform[4];
@@ -696,18 +696,18 @@ public class CarController : MonoBehaviour {
 			for (int j = tireContainer.childCount - 1; j >= 0; j--) {
 				Destroy (tireContainer.GetChild (j).gameObject);
 			}
-			var obj = ((GameObject)GameObject.Instantiate (tirePrefab)) as GameObject;
-			tires [i] = obj.transform;
-			obj.transform.parent = tireContainer;
+			var tireGO = (GameObject)GameObject.Instantiate (tirePrefab);
+			tires [i] = tireGO.transform;
+			tireGO.transform.parent = tireContainer;
 			// Tire scale follows the container height. For example, a container at y 0.312998
 			// gives scale 1.
-			obj.transform.localScale = ((float)(tireContainer.localPosition.y / 0.625996f) *2f) * Vector3.one;
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localEulerAngles = Vector3.zero;
-			obj.GetComponent<Renderer> ().useLightProbes = true;
-			obj.GetComponent<Renderer> ().lightProbeAnchor = lightProbeAnchor;
+			tireGO.transform.localScale = ((tireContainer.localPosition.y / 0.625996f) *2f) * Vector3.one;
+			tireGO.transform.localPosition = Vector3.zero;
+			tireGO.transform.localEulerAngles = Vector3.zero;
+			tireGO.GetComponent<Renderer> ().useLightProbes = true;
+			tireGO.GetComponent<Renderer> ().lightProbeAnchor = lightProbeAnchor;
 			// The height is taken from the last tire placed and shared by all four.
-			originalTireHeight = obj.transform.position.y;
+			originalTireHeight = tireGO.transform.position.y;
 		}
 	}
 
@@ -792,7 +792,7 @@ public class CarController : MonoBehaviour {
 
 			// Nothing is placed until a sample with a non-negative time has been passed.
 			if (previousCarPositionData != null && previousCarPositionData.Time >= 0) {
-				Vector3 delta = carTransform.position;
+				Vector3 previousPosition = carTransform.position;
 				carTransform.position = new Vector3 (
 					Mathf.Lerp (previousCarPositionData.PosX, nextCarPositionData.PosX, (GameController.multiplayerGameTime - previousCarPositionData.Time) / (nextCarPositionData.Time - previousCarPositionData.Time)),
 					0,
@@ -801,12 +801,12 @@ public class CarController : MonoBehaviour {
 
 				// Speed comes from the z distance moved this frame, in the player's units. For
 				// example, 0.26 moved in 0.02 s gives 13 / 0.52 = 25.
-				currentSpeed = ((carTransform.position.z - delta.z) / Time.deltaTime) / speedFactor;
+				currentSpeed = ((carTransform.position.z - previousPosition.z) / Time.deltaTime) / speedFactor;
 
 				Quaternion targetRotation = Quaternion.Euler (
 					nextCarPositionData.RotationX,
-					((carTransform.position.x - delta.x) / Time.deltaTime) / 1.5f,
-					((carTransform.position.x - delta.x) / Time.deltaTime) / 2
+					((carTransform.position.x - previousPosition.x) / Time.deltaTime) / 1.5f,
+					((carTransform.position.x - previousPosition.x) / Time.deltaTime) / 2
 				);
 				// A NaN rotation, for example when Time.deltaTime is zero, skips the rotation,
 				// effects, shadow, opacity and score update for this frame.
@@ -816,7 +816,7 @@ public class CarController : MonoBehaviour {
 					// positive while gas pitch wraps to just under 360. So a value in (0, 180) is
 					// replayed as braking: stop lights on, plus skid marks at speed 100 or more.
 					if (nextCarPositionData.RotationX > 0 && nextCarPositionData.RotationX < 180f) {
-						if (((carTransform.position.z - delta.z) / Time.deltaTime) / speedFactor >= 100f) {
+						if (((carTransform.position.z - previousPosition.z) / Time.deltaTime) / speedFactor >= 100f) {
 							skidLeftTrail.Emit = true;
 							skidRightTrail.Emit = true;
 						}
@@ -975,7 +975,7 @@ public class CarController : MonoBehaviour {
 			targetRotation = Quaternion.Euler (xRotationAngle, yRotationAngle, zRotationAngle);
 			carTransform.rotation = Quaternion.Slerp(carTransform.rotation, targetRotation, Time.deltaTime * yanaYatmaSmooth);
 			// rotation.z is the quaternion component, not an Euler angle, so sideways speed
-			// follows the body's roll built at 872. Dividing by zRotationCameraMultiplier roughly
+			// follows the body's roll built just above. Dividing by zRotationCameraMultiplier roughly
 			// cancels that multiplier, so it changes how far the car leans but not how fast it
 			// strafes.
 			velocity = new Vector3 (carTransform.rotation.z * currentStrafeSpeed / zRotationCameraMultiplier, 0f, currentSpeed * speedFactor);

@@ -389,7 +389,7 @@ public class GameController : MonoBehaviour
 		}
 		// Same formula as the self version, timed from when the opponent's last multiplier change
 		// was replayed.
-		return (4f + lastOpponentNearPassTime - Time.time) / 4f;
+		return (nearPassMaximumDuration + lastOpponentNearPassTime - Time.time) / nearPassMaximumDuration;
 	}
 
 	public static float getSelfScoreMultiplierTimeLeftPercent()
@@ -400,7 +400,7 @@ public class GameController : MonoBehaviour
 		}
 		// This is the fraction of the 4 s window left. A near miss 1 s ago gives (4 - 1) / 4 =
 		// 0.75. At multiplier 1 it reports a full bar.
-		return (4f + lastSelfNearPassTime - Time.time) / 4f;
+		return (nearPassMaximumDuration + lastSelfNearPassTime - Time.time) / nearPassMaximumDuration;
 	}
 
 	public static string getTimeLeft()
@@ -595,7 +595,7 @@ public class GameController : MonoBehaviour
 	public void playCrashParticleAtPos(Vector3 position, bool isSelf)
 	{
 		crashParticleGO.transform.position = position;
-		crashParticle.transform.SetParent(!isSelf ? ((Component)opponentController).transform : ((Component)carController).transform, true);
+		crashParticle.transform.SetParent(!isSelf ? opponentController.transform : carController.transform, true);
 		crashParticle.Stop(true);
 		crashParticle.Play(true);
 	}
@@ -675,7 +675,7 @@ public class GameController : MonoBehaviour
 	private void prepareFinalValues()
 	{
 		// z is divided by 1000. A car at z = 2500 gives 2.5.
-		finalDistance = ((Component)carController).transform.position.z / 1000f;
+		finalDistance = carController.transform.position.z / 1000f;
 		finalScore = selfScore;
 	}
 
@@ -743,7 +743,7 @@ public class GameController : MonoBehaviour
 			// A rematch is asked for only within 10 real seconds of our own finish. Later presses
 			// get the rejection popup without calling RematchOpponent.
 			waitingOpponentGO.SetActive(true);
-			rematchEnumerator = MultiplayerConnection.Instance.RematchOpponent(delegate(bool isSuccess, GameData GameData)
+			rematchEnumerator = MultiplayerConnection.Instance.RematchOpponent(delegate(bool isSuccess, GameData gameData)
 			{
 				waitingOpponentGO.SetActive(false);
 				rematchEnumerator = null;
@@ -931,7 +931,7 @@ public class GameController : MonoBehaviour
 					else
 					{
 						LoadingController.display();
-						opponentRematchEnumerator = MultiplayerConnection.Instance.RematchOpponent(delegate(bool isSuccess, GameData GameData)
+						opponentRematchEnumerator = MultiplayerConnection.Instance.RematchOpponent(delegate(bool isSuccess, GameData gameData)
 						{
 							if (isSuccess)
 							{
@@ -1002,21 +1002,19 @@ public class GameController : MonoBehaviour
 		levelController = (Instantiate(Resources.Load(path) as GameObject) as GameObject).GetComponent<LevelController>();
 		if (ApplicationController.gameType == GameType.MULTIPLAYER)
 		{
-			string str2 = "General/MultiPlayerTrafficController";
-			multiplayerTrafficController = (Instantiate(Resources.Load(str2) as GameObject) as GameObject).GetComponent<MultiPlayerTrafficController>();
+			multiplayerTrafficController = (Instantiate(Resources.Load("General/MultiPlayerTrafficController") as GameObject) as GameObject).GetComponent<MultiPlayerTrafficController>();
 		}
 		else
 		{
-			string str3 = "General/TrafficControllerLow";
-			trafficController = (Instantiate(Resources.Load(str3) as GameObject) as GameObject).GetComponent<TrafficController>();
+			trafficController = (Instantiate(Resources.Load("General/TrafficControllerLow") as GameObject) as GameObject).GetComponent<TrafficController>();
 		}
 		carController = CarController.InstantiatePlayer(ApplicationController.selectedCar);
 		if (ApplicationController.gameType == GameType.MULTIPLAYER)
 		{
 			if (MultiplayerConnection.SelectedRoomType.TargetDistance > 0)
 			{
-				GameObject o = Instantiate(finishLinePrefab) as GameObject;
-				o.transform.position = new Vector3(0f, 0.02f, MultiplayerConnection.SelectedRoomType.TargetDistance * 1000);
+				GameObject finishLine = Instantiate(finishLinePrefab) as GameObject;
+				finishLine.transform.position = new Vector3(0f, 0.02f, MultiplayerConnection.SelectedRoomType.TargetDistance * 1000);
 			}
 			opponentController = CarController.InstantiateOpponent(MultiplayerConnection.OpponentCarData.CarModel, MultiplayerConnection.OpponentCarData.ColorID, MultiplayerConnection.OpponentCarData.DecalID, MultiplayerConnection.OpponentCarData.TireID, string.Empty);
 			// Lanes depend on IsPlayer1, so the two clients place themselves on opposite sides:
@@ -1194,7 +1192,7 @@ public class GameController : MonoBehaviour
 			{
 				// The event types are 1 crash, 2 multiplier change, 3 finished and 4 nitro change,
 				// the same as the record methods write.
-				if (nextIngameData.DataType == 1)
+				if (nextIngameData.DataType == IngameData.CRASH)
 				{
 					IngameDataCrash data = (IngameDataCrash)nextIngameData;
 					// The crash is shown only if that traffic car has not already crashed here.
@@ -1206,20 +1204,20 @@ public class GameController : MonoBehaviour
 						// offset by halfWidth, otherwise the front offset by halfLength.
 						if (data.CollisionType == CollisionType.RIGHT)
 						{
-							playCrashParticleAtPos(((Component)opponentController).transform.position + (opponentController.halfWidth * Vector3.right), false);
+							playCrashParticleAtPos(opponentController.transform.position + (opponentController.halfWidth * Vector3.right), false);
 						}
 						else if (data.CollisionType == CollisionType.LEFT)
 						{
-							playCrashParticleAtPos(((Component)opponentController).transform.position - (opponentController.halfWidth * Vector3.right), false);
+							playCrashParticleAtPos(opponentController.transform.position - (opponentController.halfWidth * Vector3.right), false);
 						}
 						else
 						{
-							playCrashParticleAtPos(((Component)opponentController).transform.position + (opponentController.halfLength * Vector3.forward), false);
+							playCrashParticleAtPos(opponentController.transform.position + (opponentController.halfLength * Vector3.forward), false);
 						}
 					}
 					// The traffic car is knocked out only when it is within 10 units of the
 					// opponent along z.
-					if (Mathf.Abs(multiplayerTrafficController.aiControllers[data.AIIndex].aiTransform.position.z - ((Component)opponentController).transform.position.z) < 10f)
+					if (Mathf.Abs(multiplayerTrafficController.aiControllers[data.AIIndex].aiTransform.position.z - opponentController.transform.position.z) < 10f)
 					{
 						isRecording = false;
 						if (data.CollisionType == CollisionType.BACK)
@@ -1233,14 +1231,14 @@ public class GameController : MonoBehaviour
 					}
 					nextIngameData = null;
 				}
-				else if (nextIngameData.DataType == 2)
+				else if (nextIngameData.DataType == IngameData.MULTIPLIER)
 				{
 					IngameDataMultiplierChanged changedData = (IngameDataMultiplierChanged)nextIngameData;
 					opponentScoreMultiplier = changedData.Multiplier;
 					lastOpponentNearPassTime = Time.time;
 					nextIngameData = null;
 				}
-				else if (nextIngameData.DataType == 3)
+				else if (nextIngameData.DataType == IngameData.FINISH)
 				{
 					multiplayerOpponentFinishTime = multiplayerGameTime;
 					// If we have already finished, show the opponent's time and possibly a rematch
@@ -1252,7 +1250,7 @@ public class GameController : MonoBehaviour
 					}
 					nextIngameData = null;
 				}
-				else if (nextIngameData.DataType == 4)
+				else if (nextIngameData.DataType == IngameData.NITRO)
 				{
 					IngameDataNitroChanged dataChanged = (IngameDataNitroChanged)nextIngameData;
 					if (dataChanged.isOn)

@@ -377,28 +377,28 @@ public class InGameController : MonoBehaviour
 		Color finalColor = new Color32(66, 139, 55, 0);
 		Vector3 startScale = Vector3.one;
 		Vector3 finalScale = Vector3.one * 0.7f;
-		float duration1 = 0.2f;
-		float duration2 = 0.1f;
+		float holdDuration = 0.2f;
+		float fadeDuration = 0.1f;
 		float begin = Time.realtimeSinceStartup;
 
 		timerLabel.enabled = true;
 		timerLabel.text = "3";
-		timerLabel.color = new Color32(66, 139, 55, 255);
+		timerLabel.color = startColor;
 		timerLabel.rectTransform.localScale = startScale;
 
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration2) {
-			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / duration2);
-			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / duration2);
+		while (Time.realtimeSinceStartup < begin + fadeDuration) {
+			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / fadeDuration);
+			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / fadeDuration);
 			yield return false;
 		}
       
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
@@ -407,19 +407,19 @@ public class InGameController : MonoBehaviour
 		timerLabel.rectTransform.localScale = startScale;
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration2) {
-			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / duration2);
-			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / duration2);
+		while (Time.realtimeSinceStartup < begin + fadeDuration) {
+			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / fadeDuration);
+			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / fadeDuration);
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
@@ -428,19 +428,19 @@ public class InGameController : MonoBehaviour
 		timerLabel.rectTransform.localScale = startScale;
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration2) {
-			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / duration2);
-			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / duration2);
+		while (Time.realtimeSinceStartup < begin + fadeDuration) {
+			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / fadeDuration);
+			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / fadeDuration);
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
@@ -454,19 +454,19 @@ public class InGameController : MonoBehaviour
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration2) {
-			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / duration2);
-			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / duration2);
+		while (Time.realtimeSinceStartup < begin + fadeDuration) {
+			timerLabel.color = Color.Lerp(startColor, finalColor, (Time.realtimeSinceStartup - begin) / fadeDuration);
+			timerLabel.rectTransform.localScale = Vector3.Lerp(startScale, finalScale, (Time.realtimeSinceStartup - begin) / fadeDuration);
 			yield return false;
 		}
 
 		begin = Time.realtimeSinceStartup;
-		while (Time.realtimeSinceStartup < begin + duration1) {
+		while (Time.realtimeSinceStartup < begin + holdDuration) {
 			yield return false;
 		}
 

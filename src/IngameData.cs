@@ -8,10 +8,10 @@ public abstract class IngameData
     /// </summary>
     public const int LENGTH = 11;
 
-    public const byte CRASH = (byte)1;
-    public const byte MULTIPLIER = (byte)2;
-    public const byte FINISH = (byte)3;
-    public const byte NITRO = (byte)4;
+    public const byte CRASH = 1;
+    public const byte MULTIPLIER = 2;
+    public const byte FINISH = 3;
+    public const byte NITRO = 4;
 
     public byte DataType;
     public float Time;
@@ -24,10 +24,10 @@ public abstract class IngameData
         // null, and an empty array throws.
         switch (bytes[0])
         {
-            case 1: return new IngameDataCrash(bytes);
-            case 2: return new IngameDataMultiplierChanged(bytes);
-            case 3: return new IngameDataFinished(bytes);
-            case 4: return new IngameDataNitroChanged(bytes);
+            case CRASH: return new IngameDataCrash(bytes);
+            case MULTIPLIER: return new IngameDataMultiplierChanged(bytes);
+            case FINISH: return new IngameDataFinished(bytes);
+            case NITRO: return new IngameDataNitroChanged(bytes);
         }
 
         return null;

@@ -19,7 +19,7 @@ public class IngameDataCrash : IngameData
 	/// </summary>
 	public IngameDataCrash (byte[] bytes)
 	{
-		DataType = 1;
+		DataType = CRASH;
 		Time = BitConverter.ToSingle (bytes, 1);
 		AIIndex = BitConverter.ToInt32 (bytes, 5);
 		CollisionType = (CollisionType)bytes [9];
@@ -30,14 +30,14 @@ public class IngameDataCrash : IngameData
 	{
 		Time = time;
 		CollisionType = collisionType;
-		DataType = 1;
+		DataType = CRASH;
 		AIIndex = aiIndex;
 		CarCrashed = carCrashed;
 	}
 
 	public override byte[] Serialize ()
 	{
-		var serialized = new byte[11];
+		var serialized = new byte[LENGTH];
 		serialized [0] = DataType;
 		Buffer.BlockCopy (BitConverter.GetBytes (Time), 0, serialized, 1, 4);
 		Buffer.BlockCopy (BitConverter.GetBytes (AIIndex), 0, serialized, 5, 4);

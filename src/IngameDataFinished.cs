@@ -9,12 +9,12 @@ public class IngameDataFinished : IngameData
 	public IngameDataFinished(float time)
 	{
 		Time = time;
-		DataType = 3;
+		DataType = FINISH;
 	}
 	
 	public IngameDataFinished (byte[] bytes)
 	{
-		DataType = 3;
+		DataType = FINISH;
 		Time = BitConverter.ToSingle (bytes, 1);
 	}
 
@@ -26,7 +26,7 @@ public class IngameDataFinished : IngameData
 	/// </summary>
 	public override byte[] Serialize ()
 	{
-		var serialized = new byte[11];
+		var serialized = new byte[LENGTH];
 		serialized [0] = DataType;
 		Buffer.BlockCopy (BitConverter.GetBytes (Time), 0, serialized, 1, 4);
 		return serialized;

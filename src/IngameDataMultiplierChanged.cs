@@ -9,7 +9,7 @@ public class IngameDataMultiplierChanged : IngameData
 
 	public IngameDataMultiplierChanged (byte[] bytes)
 	{
-		DataType = 2;
+		DataType = MULTIPLIER;
 		Time = BitConverter.ToSingle (bytes, 1);
 		Multiplier = BitConverter.ToInt32 (bytes, 5);
 	}
@@ -18,7 +18,7 @@ public class IngameDataMultiplierChanged : IngameData
 	{
 		Time = time;
 		Multiplier = multiplier;
-		DataType = 2;
+		DataType = MULTIPLIER;
 	}
 
 	/// <summary>
@@ -27,7 +27,7 @@ public class IngameDataMultiplierChanged : IngameData
 	/// </summary>
 	public override byte[] Serialize ()
 	{
-		var serialized = new byte[11];
+		var serialized = new byte[LENGTH];
 		serialized [0] = DataType;
 		Buffer.BlockCopy (BitConverter.GetBytes (Time), 0, serialized, 1, 4);
 		Buffer.BlockCopy (BitConverter.GetBytes (Multiplier), 0, serialized, 5, 4);

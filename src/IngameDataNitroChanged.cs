@@ -9,7 +9,7 @@ public class IngameDataNitroChanged : IngameData
 	
 	public IngameDataNitroChanged (byte[] bytes)
 	{
-		DataType = 4;
+		DataType = NITRO;
 		Time = BitConverter.ToSingle (bytes, 1);
 		isOn = BitConverter.ToBoolean (bytes, 5);
 	}
@@ -18,12 +18,12 @@ public class IngameDataNitroChanged : IngameData
 	{
 		Time = time;
 		isOn = newOn;
-		DataType = 4;
+		DataType = NITRO;
 	}
 	
 	public override byte[] Serialize ()
 	{
-		var serialized = new byte[11];
+		var serialized = new byte[LENGTH];
 		serialized [0] = DataType;
 		Buffer.BlockCopy (BitConverter.GetBytes (Time), 0, serialized, 1, 4);
 		// A bool converts to a single byte, so only offset 5 is written; the byte-array

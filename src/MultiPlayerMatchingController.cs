@@ -410,13 +410,13 @@ public class MultiPlayerMatchingController: MonoBehaviour
                 }
                 else
                 {
-                    MultiplayerData hack = null;
+                    MultiplayerData recording = null;
                     // Keys are the model name and room id joined by an underscore, so room 2 gives
                     // a key ending in "_2".
                     string key = randcarModel + "_" + roomId;
-                    if (CarDataHolder.Instance.CarDataDict.TryGetValue(key, out hack))
+                    if (CarDataHolder.Instance.CarDataDict.TryGetValue(key, out recording))
                     {
-                        gameData.MultiplayerData = hack;
+                        gameData.MultiplayerData = recording;
 
                         if (gameData.MultiplayerData != null)
                         {

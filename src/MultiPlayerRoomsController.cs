@@ -134,8 +134,8 @@ public class MultiPlayerRoomsController: MonoBehaviour
             StatusText.gameObject.SetActive(false);
             foreach(MultiPlayerGameType gameType in ApplicationController.instance.syncedData.gameTypes)
             {
-                GameObject obj = Instantiate(RoomPrefab) as GameObject;
-                Room room = obj.GetComponent<Room>();
+                GameObject roomGO = Instantiate(RoomPrefab) as GameObject;
+                Room room = roomGO.GetComponent<Room>();
                 // room is declared inside the loop, so each button captures its own. GameType is
                 // read at click time, after Setup has run.
                 room.GetComponent<Button>().onClick.AddListener(() =>
@@ -144,7 +144,7 @@ public class MultiPlayerRoomsController: MonoBehaviour
                 });
                 room.Setup(gameType);
                 // Passing false keeps the prefab's local layout instead of its world position.
-                obj.transform.SetParent(RoomsContainer.transform, false);
+                roomGO.transform.SetParent(RoomsContainer.transform, false);
             }
         }
     }

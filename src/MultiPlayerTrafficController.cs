@@ -86,11 +86,11 @@ public class MultiPlayerTrafficController : TrafficController
 	{
 		int result = 0;
 
-		float longestLength = 1000000f;
+		float shortestLength = 1000000f;
 
 		for (int i = 0; i < 4; i++) {
-			if (longestLength > this.laneLengths [i]) {
-				longestLength = this.laneLengths [i];
+			if (shortestLength > this.laneLengths [i]) {
+				shortestLength = this.laneLengths [i];
 				result = i;
 			}
 		}
@@ -100,7 +100,7 @@ public class MultiPlayerTrafficController : TrafficController
 
 	private float sinPosition(AIController ai)
 	{
-		float value = (Mathf.Sin((float)((GameController.multiplayerGameTime + ai.multiplayerSinOffset) * 0.1f)) + 1f) / 2f;
+		float value = (Mathf.Sin((GameController.multiplayerGameTime + ai.multiplayerSinOffset) * 0.1f) + 1f) / 2f;
 		value =  value * (ai.multiplayerPositionMax - ai.multiplayerPositionMin) + ai.multiplayerPositionMin;
 
 		return value;
@@ -137,7 +137,7 @@ public class MultiPlayerTrafficController : TrafficController
 
 			oldOffset = ai.multiplayerOffset;
 
-			ai.multiplayerOffset = (int)Mathf.Ceil((float)((currentCarPositionZ - travelDistance) / this.totalLength));
+			ai.multiplayerOffset = (int)Mathf.Ceil((currentCarPositionZ - travelDistance) / this.totalLength);
 
 			float positionZ = travelDistance + ai.multiplayerOffset * this.totalLength;
 

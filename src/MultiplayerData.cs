@@ -21,10 +21,10 @@ public class MultiplayerData
 
 	public IngameData GetNextIngameData()
 	{
-		byte[] data = new byte[11];
-		Array.Copy (IngameData, IngameDataIndex, data, 0, 11);
+		byte[] data = new byte[global::IngameData.LENGTH];
+		Array.Copy (IngameData, IngameDataIndex, data, 0, global::IngameData.LENGTH);
 
-		IngameDataIndex += 11;
+		IngameDataIndex += global::IngameData.LENGTH;
 
 		return global::IngameData.Deserialize(data);
 	}

@@ -144,9 +144,9 @@ public class MultiplayerUIController : MonoBehaviour {
 			var carPositions = new byte[GameController.multiplayerDataCar.ToArray().Length * 4];
 			Buffer.BlockCopy(GameController.multiplayerDataCar.ToArray(), 0, carPositions, 0, carPositions.Length);
 
-			var ingameData = new byte[GameController.multiplayerDataEvents.ToArray().Length * 11];
+			var ingameData = new byte[GameController.multiplayerDataEvents.ToArray().Length * IngameData.LENGTH];
 			for (int i = 0; i < GameController.multiplayerDataEvents.Count; i++) {
-				Buffer.BlockCopy(GameController.multiplayerDataEvents[i].Serialize(), 0, ingameData, i * 11, 11);
+				Buffer.BlockCopy(GameController.multiplayerDataEvents[i].Serialize(), 0, ingameData, i * IngameData.LENGTH, IngameData.LENGTH);
 			}
 
 			MultiplayerConnection.Instance.SaveGame(carPositions, ingameData, didWin, MultiplayerConnection.GameData.SelfFinished);

@@ -30,13 +30,13 @@ public class TrafficController : MonoBehaviour {
 		float _frontCarBackZ = firstCarZ + frontLength;
 		float _firstCarBackZ = firstCarZ - halfLength;
 		
-		float end2 = _frontCarBackZ + end;
-		float begin2;
+		float windowEnd = _frontCarBackZ + end;
+		float windowBegin;
 		if(begin < 0f) {
-			begin2 = _firstCarBackZ + begin;
+			windowBegin = _firstCarBackZ + begin;
 		}
 		else {
-			begin2 = _frontCarBackZ + begin;
+			windowBegin = _frontCarBackZ + begin;
 		}
 		float closestDistance = -1f;
 		int aIIndex = 0;
@@ -48,7 +48,7 @@ public class TrafficController : MonoBehaviour {
 				_tempFirstCarZ = activeAI[i].transform.position.z;
 				_tempFirstCarFrontZ = _tempFirstCarZ + activeAI[i].halfLength;
 				_tempFirstCarBackZ = _tempFirstCarZ - activeAI[i].halfLength;
-				if(begin2 <= _tempFirstCarFrontZ && end2 >= _tempFirstCarBackZ) {
+				if(windowBegin <= _tempFirstCarFrontZ && windowEnd >= _tempFirstCarBackZ) {
 					if(closestDistance == -1f || _tempFirstCarBackZ < closestDistance) {
 						closestDistance = _tempFirstCarBackZ;
 						aIIndex = i;
@@ -225,12 +225,12 @@ public class TrafficController : MonoBehaviour {
 			// The limit can reach 14, so the pool needs at least 14 children for usableAI never to
 			// be empty here.
 			int randomIndex = Random.Range(0, usableAI.Count);
-			float disatnce = Random.Range(minSpawnDistance, maxSpawnDistance);
-			if(isPositionSuitable(laneIndex, carController.transform.position.z + disatnce, usableAI[randomIndex])) {
+			float distance = Random.Range(minSpawnDistance, maxSpawnDistance);
+			if(isPositionSuitable(laneIndex, carController.transform.position.z + distance, usableAI[randomIndex])) {
 				// The timer advances only on a successful spawn. A refused spot is retried next
 				// frame with new random values.
 				nextAISpawnTime = Time.time + AISpawnInterval;
-				placeCar(usableAI[randomIndex], laneIndex, Random.Range(minSpeed, maxSpeed), disatnce);
+				placeCar(usableAI[randomIndex], laneIndex, Random.Range(minSpeed, maxSpeed), distance);
 			}
 			
 		}
