@@ -371,8 +371,8 @@ public class MUtil_MeshMaster : MonoBehaviour {
         if (smCount > 1) {
             meshDescription += "number of submeshes: " + smCount + "\n";
             for (int i = 0; i < smCount; i++) {
-                int[] tris2 = m.GetTriangles(i);
-                meshDescription += "   submesh " + i + ": " + (tris2.Length / 3) + " triangles ";
+                int[] submeshTriangles = m.GetTriangles(i);
+                meshDescription += "   submesh " + i + ": " + (submeshTriangles.Length / 3) + " triangles ";
                 if (null != overlap[i]) {
                     meshDescription += " shares verts with submesh(";
                     for (int j = 0; j < overlap[i].Count; j++) {

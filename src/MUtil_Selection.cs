@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class MUtil_Selection
 {
-	public MUtil_MeshMaster pmp;
+	public MUtil_MeshMaster meshMaster;
 
 	/// <summary>
 	/// Local-space vertex positions; they are written back to the mesh after every move, so they
@@ -35,7 +35,7 @@ public class MUtil_Selection
 	{
 		// Order matters here: triangle centers and edge centers both read vertsInWorldSpace, and
 		// those reads also need triangles to be loaded.
-		pmp = p;
+		meshMaster = p;
 		verts = m.vertices;
 		generateVertsInWorldSpace();
 		getTriangles();
@@ -76,23 +76,23 @@ public class MUtil_Selection
 	public void applyToSelection(Matrix4x4 delta)
 	{
 		Dictionary<int, object> alreadyMoved = new Dictionary<int, object> ();
-		Mesh m = pmp.getMesh();
+		Mesh m = meshMaster.getMesh();
 		if (verts == null)
 			verts = m.vertices;
-		Matrix4x4 l2w = pmp.transform.localToWorldMatrix;
-		Matrix4x4 w2l = pmp.transform.worldToLocalMatrix;
+		Matrix4x4 l2w = meshMaster.transform.localToWorldMatrix;
+		Matrix4x4 w2l = meshMaster.transform.worldToLocalMatrix;
 		// Applied to a local point, this runs l2w first, then delta, then w2l.
 		Matrix4x4 comb = w2l * delta * l2w;
 
 		// Loop thru selection list and apply transformation: either verts or faces
-		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedVerts.Count; selectedIdx++)
 			{
 				_moveVert(alreadyMoved, selectedVerts[selectedIdx], comb, l2w);
 			}
 		}
-		if (pmp.meshEditMode == MUtil_MeshEditMode.faces)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.faces)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedTris.Count; selectedIdx++)
 			{
@@ -102,7 +102,7 @@ public class MUtil_Selection
 				_moveVert(alreadyMoved, triangles[ti+2], comb, l2w);
 			}
 		}
-		if (pmp.meshEditMode == MUtil_MeshEditMode.edges)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.edges)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedEdges.Count; selectedIdx++)
 			{
@@ -128,20 +128,20 @@ public class MUtil_Selection
 	/// </summary>
 	public void bakeTransform()
 	{
-		if (pmp.GetComponent<SkinnedMeshRenderer> () != null) 
+		if (meshMaster.GetComponent<SkinnedMeshRenderer> () != null) 
 		{
 			Debug.LogError ("Cannot bake transform for skinned meshes");
 			return;
 		}
-		Mesh m = pmp.getMesh();
+		Mesh m = meshMaster.getMesh();
 		Vector3[] verts = m.vertices;
 		Vector3[] normals = m.normals;
 		Vector4[] tangents = m.tangents;
 	
-		Matrix4x4 matrix = pmp.transform.localToWorldMatrix;
+		Matrix4x4 matrix = meshMaster.transform.localToWorldMatrix;
 		// Normals and tangents are directions, so only the rotation is applied to them and not the
 		// translation or scale.
-		Quaternion q = pmp.transform.rotation;
+		Quaternion q = meshMaster.transform.rotation;
 	
 		for (int i=0 ; i<verts.Length ; i++)
 		{
@@ -161,9 +161,9 @@ public class MUtil_Selection
 		m.normals = normals;
 		m.tangents = tangents;
 		m.RecalculateBounds();
-		pmp.transform.position = Vector3.zero;
-		pmp.transform.rotation = Quaternion.identity;
-		pmp.transform.localScale = Vector3.one;
+		meshMaster.transform.position = Vector3.zero;
+		meshMaster.transform.rotation = Quaternion.identity;
+		meshMaster.transform.localScale = Vector3.one;
 	
 		// The local verts array above hides this field, so the cache has to be reloaded from the
 		// mesh.
@@ -191,7 +191,7 @@ public class MUtil_Selection
 	{
 		var vertsWeAlreadyFlipped = new Dictionary<int, object> ();
 
-		if (pmp.meshEditMode != MUtil_MeshEditMode.faces)
+		if (meshMaster.meshEditMode != MUtil_MeshEditMode.faces)
 		{
 			Debug.LogWarning("Can only flip faces in face edit mode");
 			return;
@@ -203,7 +203,7 @@ public class MUtil_Selection
 			return;
 		}
 			
-		Mesh m = pmp.getMesh();
+		Mesh m = meshMaster.getMesh();
 		int[][] triArray = new int[m.subMeshCount][];
 		Vector3[] normals = m.normals;
 
@@ -305,7 +305,7 @@ public class MUtil_Selection
 	private void generateVertsInWorldSpace()
 	{
 		vertsInWorldSpace = new Vector3[verts.Length];
-		Matrix4x4 l2w = pmp.transform.localToWorldMatrix;
+		Matrix4x4 l2w = meshMaster.transform.localToWorldMatrix;
 		for (int i = 0; i < verts.Length; i++)
 		{
 			vertsInWorldSpace[i] = l2w.MultiplyPoint3x4(verts[i]);
@@ -318,8 +318,8 @@ public class MUtil_Selection
 	public Vector3 getCursorLocation()
 	{
 		if (selectedVerts.Count > 0)
-			return pmp.transform.localToWorldMatrix.MultiplyPoint3x4(verts[selectedVerts[0]]);
-		return pmp.transform.position;
+			return meshMaster.transform.localToWorldMatrix.MultiplyPoint3x4(verts[selectedVerts[0]]);
+		return meshMaster.transform.position;
 	}
 
 
@@ -327,7 +327,7 @@ public class MUtil_Selection
 	// Merges each submesh into one array, keeping track of which subtriangle belongs to which submeth.
 	private void getTriangles()
 	{
-		Mesh m = pmp.getMesh();
+		Mesh m = meshMaster.getMesh();
 		List<int> linearTriList = new List<int>();
 		List<MUtil_Tri> submeshTriList = new List<MUtil_Tri>();
 		// Pass one: get the triangle references
@@ -359,7 +359,7 @@ public class MUtil_Selection
 	{
 		// Key and value are both the vertex index. Outside vertex mode the result is always empty.
 		OrderedDictionary ret = new OrderedDictionary();
-		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			for (int selectedIdx = 0; selectedIdx < selectedVerts.Count; selectedIdx++)
 			{
@@ -373,7 +373,7 @@ public class MUtil_Selection
 
 	public void selectWithinBox2(int minx, int maxx, int miny, int maxy)
 	{
-		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			Dictionary<int, object> alreadyInTheSelectionList = new Dictionary<int, object>();
 			List<int> list = selectedVerts;
@@ -409,7 +409,7 @@ public class MUtil_Selection
 				}
 			}
 		}
-		else if (pmp.meshEditMode == MUtil_MeshEditMode.faces)
+		else if (meshMaster.meshEditMode == MUtil_MeshEditMode.faces)
 		{
 			Dictionary<MUtil_Tri, object> alreadyInTheSelectionList = new Dictionary<MUtil_Tri, object>();
 			List<MUtil_Tri> list = selectedTris;
@@ -446,7 +446,7 @@ public class MUtil_Selection
 				}
 			}
 		}
-		else if (pmp.meshEditMode == MUtil_MeshEditMode.edges)
+		else if (meshMaster.meshEditMode == MUtil_MeshEditMode.edges)
 		{
 			Dictionary<int, object> alreadyInTheSelectionList = new Dictionary<int, object>();
 			List<int> list = selectedEdges;
@@ -486,7 +486,7 @@ public class MUtil_Selection
 	public void splitEdges()
 	{
 		Debug.Log("Splitting normals");
-		Mesh m = pmp.getMesh();
+		Mesh m = meshMaster.getMesh();
 		Vector3[] normals = m.normals;
 		Color[] colors = m.colors;
 		Vector4[] tangents = m.tangents;
@@ -540,7 +540,7 @@ public class MUtil_Selection
 			triArray[i] = m.GetTriangles(i);
 		}
 
-		if (pmp.meshEditMode == MUtil_MeshEditMode.vertices)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.vertices)
 		{
 			Dictionary<int, object> alreadyModified = new Dictionary<int, object>();
 			// Are verts being edited? If so, extract the list of verts(sorted from most recent selected to oldest selected) that we need to edit
@@ -588,7 +588,7 @@ public class MUtil_Selection
 				}
 			}
 		}
-		if (pmp.meshEditMode == MUtil_MeshEditMode.faces)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.faces)
 		{
 			// Are faces being edited? If so compute the points index for all the faces in the selection list. Don't change the indexes of points unless they stop being in use.
 
@@ -628,7 +628,7 @@ public class MUtil_Selection
 				}
 			}
 		}
-		if (pmp.meshEditMode == MUtil_MeshEditMode.edges)
+		if (meshMaster.meshEditMode == MUtil_MeshEditMode.edges)
 		{
 			// Are edges being edited? If so compute the points index for all the faces in the selection list. Don't change the indexes of points unless they stop being in use.
 			//

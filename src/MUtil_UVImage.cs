@@ -59,9 +59,8 @@ public class MUtil_UVImage
 		// save image as PNG
 		byte[] imgdat = t.EncodeToPNG ();
 		Object.DestroyImmediate (t);
-		string pth = path;
 		// Only the path and the PNG bytes are passed on; writing the file is left to the caller.
-		fileSaveFunction (pth, imgdat);
+		fileSaveFunction (path, imgdat);
 	}
 
 

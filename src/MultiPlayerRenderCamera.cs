@@ -84,7 +84,7 @@ public class MultiPlayerRenderCamera : MonoBehaviour
         GL.Clear(true, true, new Color(0, 0, 0, 0), 0);
 
         camera.Render();
-        renderCamTextures.orthoTexture.ReadPixels(new Rect(0, 0, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
+        renderCamTextures.orthoTexture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
         renderCamTextures.orthoTexture.Apply();
 
         // Only the Texture2D copy outlives this call; the temporary target goes back to the pool.
@@ -101,7 +101,7 @@ public class MultiPlayerRenderCamera : MonoBehaviour
         GL.Clear(true, true, new Color(0, 0, 0, 0), 0);
 
         camTop.Render();
-        renderCamTextures.topTexture.ReadPixels(new Rect(0, 0, (float)renderTextureTop.width, (float)renderTextureTop.height), 0, 0);
+        renderCamTextures.topTexture.ReadPixels(new Rect(0, 0, renderTextureTop.width, renderTextureTop.height), 0, 0);
         renderCamTextures.topTexture.Apply();
 
         RenderTexture.ReleaseTemporary(renderTextureTop);
@@ -152,7 +152,7 @@ public class MultiPlayerRenderCamera : MonoBehaviour
 
         camera.Render();
 
-        texture.ReadPixels(new Rect(0, 0, (float)renderTexture.width, (float)renderTexture.height), 0, 0);
+        texture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
         texture.Apply();
 
         RenderTexture.ReleaseTemporary(renderTexture);
