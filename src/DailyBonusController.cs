@@ -261,7 +261,7 @@ public class DailyBonusController: MonoBehaviour {
                 // Each later day unlocks one calendar day after the one before it. For a day that
                 // is 1 day, 3 hours and 5 minutes away, the label shows "27:05:00", because whole
                 // days are folded into the hours.
-                TimeSpan timeLeft            = DataController.instance.nextBonusDate.Date.AddDays((i-nextBonusDayNumber)) - UnbiasedTime.Instance.Now();
+                TimeSpan timeLeft            = DataController.instance.nextBonusDate.Date.AddDays(i-nextBonusDayNumber) - UnbiasedTime.Instance.Now();
                 ui.claimButtonGO.            SetActive(false);
                 ui.claimedGO.                SetActive(false);
                 ui.waitGO.                    SetActive(true);

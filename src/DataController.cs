@@ -1582,19 +1582,19 @@ public class DataController :MonoBehaviour
     {
         get
         {
-            string storedRereferrer = ObscuredPrefs.GetString ("referrer", string.Empty);
+            string storedReferrer = ObscuredPrefs.GetString ("referrer", string.Empty);
 
-            if (storedRereferrer.Equals (string.Empty))
+            if (storedReferrer.Equals (string.Empty))
             {
-                storedRereferrer = Tools.referrer;
+                storedReferrer = Tools.referrer;
 
-                if (!storedRereferrer.Equals (string.Empty))
+                if (!storedReferrer.Equals (string.Empty))
                 {
-                    ObscuredPrefs.SetString ("referrer", storedRereferrer);
+                    ObscuredPrefs.SetString ("referrer", storedReferrer);
                 }
             }
 
-            return storedRereferrer;
+            return storedReferrer;
         }
         set
         {
@@ -1822,9 +1822,9 @@ public class DataController :MonoBehaviour
     {
         get
         {
-            string valx = ObscuredPrefs.GetString ("name", null);
+            string storedName = ObscuredPrefs.GetString ("name", null);
 
-            if (valx == null)
+            if (storedName == null)
             {
                 string val = "Player" + UnityEngine.Random.Range (10000, 100000).ToString ();
                 ObscuredPrefs.SetString ("name", val);

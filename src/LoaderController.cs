@@ -16,7 +16,6 @@ public class LoaderController : MonoBehaviour {
     /// (e.g Some views, managers, scene, etc before loading main menu) 
     /// and don t destroy them.
     /// </summary>
-    /// <returns><c>global::System.Collections.IEnumerator.</c></returns>
     private IEnumerator Start()
     {
         yield return new WaitForSeconds(1);

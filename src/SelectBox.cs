@@ -68,31 +68,31 @@ public class SelectBox : MonoBehaviour, IPointerClickHandler {
 			listItem.SetActive (false);
 			
 			foreach (string option in options) {
-				GameObject obj = Instantiate (listItem) as GameObject;
+				GameObject optionItem = Instantiate (listItem) as GameObject;
 				// An empty prefix shows the raw option text. Otherwise the term is prefix_option,
 				// so prefix "lang" and option "en" give "lang_en".
 				if(localizationPrefix.Equals(string.Empty)) {
-					obj.GetComponent<Text> ().text = option;
+					optionItem.GetComponent<Text> ().text = option;
 				}
 				else {
-					obj.AddComponent<Localize>();
-					obj.GetComponent<Localize> ().Term = localizationPrefix+"_"+option;
-					obj.GetComponent<Localize> ().SecondaryTerm = string.Empty;
-					obj.GetComponent<Localize>().OnLocalize(false);
-					obj.GetComponent<Text> ().text = ScriptLocalization.Get(localizationPrefix+"_"+option);
+					optionItem.AddComponent<Localize>();
+					optionItem.GetComponent<Localize> ().Term = localizationPrefix+"_"+option;
+					optionItem.GetComponent<Localize> ().SecondaryTerm = string.Empty;
+					optionItem.GetComponent<Localize>().OnLocalize(false);
+					optionItem.GetComponent<Text> ().text = ScriptLocalization.Get(localizationPrefix+"_"+option);
 				}
-				obj.transform.SetParent (listContents, false);
-				obj.GetComponent<SelectBoxOption> ().parentSelectBox = this;
-				obj.GetComponent<SelectBoxOption> ().value = option;
+				optionItem.transform.SetParent (listContents, false);
+				optionItem.GetComponent<SelectBoxOption> ().parentSelectBox = this;
+				optionItem.GetComponent<SelectBoxOption> ().value = option;
 				
 				// The clone whose option equals the stored value becomes currentOption; the
 				// label's term below is built from the stored value itself.
 				if (option == value) {
-					currentOption = obj.GetComponent<SelectBoxOption> ();
+					currentOption = optionItem.GetComponent<SelectBoxOption> ();
 				}
 				
-				obj.SetActive (true);
-				selectBoxOptions.Add (obj.GetComponent<SelectBoxOption> ());
+				optionItem.SetActive (true);
+				selectBoxOptions.Add (optionItem.GetComponent<SelectBoxOption> ());
 			}
 			
 			if(!localizationPrefix.Equals(string.Empty)) {

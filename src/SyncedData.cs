@@ -144,34 +144,34 @@ public class SyncedData {
 		bool exitAppsChangedFlag = false;
 		bool campaignsChangedFlag = false;
 		foreach(FieldInfo fieldInfo in fields) {
-			object val1 = fieldInfo.GetValue(this);
-			object val2 = fieldInfo.GetValue(data);
+			object currentValue = fieldInfo.GetValue(this);
+			object newValue = fieldInfo.GetValue(data);
 			// Values are compared as JSON, so lists compare by content and not by reference.
-			string s1 = JsonConvert.SerializeObject(val1);
-			string s2 = JsonConvert.SerializeObject(val2);
+			string currentJson = JsonConvert.SerializeObject(currentValue);
+			string newJson = JsonConvert.SerializeObject(newValue);
 			if(isReady) {
-				if(!skusChangedFlag && fieldInfo.Name.Equals("skus") && !s1.Equals(s2)) {
+				if(!skusChangedFlag && fieldInfo.Name.Equals("skus") && !currentJson.Equals(newJson)) {
 					skusChangedFlag = true;
 				}
-				if(!exitAppsChangedFlag && fieldInfo.Name.Equals("exitApps") && !s1.Equals(s2)) {
+				if(!exitAppsChangedFlag && fieldInfo.Name.Equals("exitApps") && !currentJson.Equals(newJson)) {
 					exitAppsChangedFlag = true;
 				}
-				if(!offersChangedFlag && fieldInfo.Name.Equals("freeOffers") && !s1.Equals(s2)) {
+				if(!offersChangedFlag && fieldInfo.Name.Equals("freeOffers") && !currentJson.Equals(newJson)) {
 					offersChangedFlag = true;
 				}
 				// Any field named "campaign...", such as campaignAudiR8Link or
 				// campaignAudiR8Count, counts as a campaign change.
-				if(!campaignsChangedFlag && fieldInfo.Name.StartsWith("campaign") && !s1.Equals(s2)) {
+				if(!campaignsChangedFlag && fieldInfo.Name.StartsWith("campaign") && !currentJson.Equals(newJson)) {
 					campaignsChangedFlag = true;
 				}
-				if(!videoSettingsChangedFlag && fieldInfo.Name.Equals("videosEnabled") && !s1.Equals(s2)) {
+				if(!videoSettingsChangedFlag && fieldInfo.Name.Equals("videosEnabled") && !currentJson.Equals(newJson)) {
 					videoSettingsChangedFlag = true;
 				}
 			}
 			// A null value keeps the current value. Value-type fields are never null, so a missing
 			// int arrives as 0 and overwrites.
-			if(val2 != null) {
-				fieldInfo.SetValue(this, val2);
+			if(newValue != null) {
+				fieldInfo.SetValue(this, newValue);
 			}
 		}
 		// Events are raised only after every field is copied, so handlers see the complete new

@@ -84,7 +84,6 @@ public class TicketStoreController : MonoBehaviour {
 			// "N0" formats with group separators in the current culture, so 1500 shows as "1,500"
 			// in English.
 			ticketPack.countLabel.text = tpd.ticket.ToString("N0");
-			string price = DataController.instance.getPriceOf(ticketPack.id);
 			ticketPack.priceLabel.text = tpd.price;
 		}
 	}

@@ -45,7 +45,7 @@ public class TimeCountDownController : MonoBehaviour
     {
         // Formats as hh:mm:ss, so 3725 becomes 01:02:05. Hours are not capped at 24.
         string text = string.Format("{0}:{1}:{2}",
-        (RemainTime / (3600)).ToString().PadLeft(2, '0'),
+        (RemainTime / 3600).ToString().PadLeft(2, '0'),
         (RemainTime / 60 % 60).ToString().PadLeft(2, '0'),
         (RemainTime % 60).ToString().PadLeft(2, '0'));
 
@@ -59,7 +59,7 @@ public class TimeCountDownController : MonoBehaviour
         HandleButton.enabled = false;
 
         string text = string.Format("{0}:{1}:{2}",
-        (Seconds / (3600)).ToString().PadLeft(2, '0'),
+        (Seconds / 3600).ToString().PadLeft(2, '0'),
         (Seconds / 60 % 60).ToString().PadLeft(2, '0'),
         (Seconds % 60).ToString().PadLeft(2, '0'));
 
@@ -69,17 +69,15 @@ public class TimeCountDownController : MonoBehaviour
         // refresh the label.
         if (GameObject.Find(TagPrefix + PrefTag) == null)
         {
-            int time = Seconds;
-
             GameObject newObj = new GameObject();
 
             newObj.name = TagPrefix + PrefTag;
 
-            CountDown download = newObj.AddComponent<CountDown>();
+            CountDown countDown = newObj.AddComponent<CountDown>();
 
-            download.Tag = TagPrefix + PrefTag;
+            countDown.Tag = TagPrefix + PrefTag;
 
-            download.StartCountDown(time);
+            countDown.StartCountDown(Seconds);
         }
     }
 }
